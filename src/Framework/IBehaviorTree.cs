@@ -1,0 +1,13 @@
+namespace Framework
+{
+    /// <summary>
+    /// 行为树接口
+    /// </summary>
+    public interface IBehaviorTree : IDisposable
+    {
+        /// <summary>
+        /// 执行
+        /// </summary>
+        TaskStatus Tick();
+    }
+}

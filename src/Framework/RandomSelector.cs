@@ -1,0 +1,13 @@
+namespace Framework
+{
+    public class RandomSelector<T> : Selector<T>
+    {
+        public override void OnStart(T context)
+        {
+            base.OnStart(context);
+            // Shuffled after the index reset, in place, so the new order persists until the next
+            // start.
+            CommonUtil.Shuffle(_children);
+        }
+    }
+}

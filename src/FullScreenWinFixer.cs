@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class FullScreenWinFixer : MonoBehaviour
+{
+    void Update()
+    {
+        if (Screen.fullScreen)
+        {
+            // Checked every frame, and only while fullscreen.
+            if (Screen.width != Screen.currentResolution.width || Screen.height != Screen.currentResolution.height)
+            {
+                Screen.SetResolution(Screen.width, Screen.height, true);
+            }
+        }
+    }
+}

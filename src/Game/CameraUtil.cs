@@ -1,0 +1,22 @@
+using Framework;
+using UnityEngine;
+
+namespace Game
+{
+    /// <summary>
+    /// 摄像机工具类
+    /// </summary>
+    public static class CameraUtil
+    {
+        /// <summary>
+        /// x and y are screen pixels measured from the bottom-left corner.
+        /// </summary>
+        public static Vector3 ScreenToWorldPoint(float x, float y, Camera camera)
+        {
+            var screeVector2 = Global.Vector2;
+            screeVector2.x = x;
+            screeVector2.y = y;
+            return camera.ScreenToWorldPoint(screeVector2);
+        }
+    }
+}
