@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DG.Tweening;
 using Framework;
 using TouchScript.Gestures;
 using TouchScript.Gestures.TransformGestures;
@@ -565,7 +564,7 @@ namespace Game
         /// One page dot. The dot prefab must have children named "Select" and "Unselect"; otherwise
         /// Find returns null and the constructor throws.
         /// </summary>
-        private class BannerPointComponent : IDisposable
+        private class BannerPointComponent : Framework.IDisposable
         {
             public int index;
             private GameObject _gameObject;
