@@ -7,7 +7,7 @@ namespace Game
     /// </summary>
     public static class Global
     {
-        public static Vector2 Vector2 = Vector2.zero;
+        public static Vector2 Vector2 = Vector2.one;
         public static Vector3 Vector3 = Vector3.zero;
     }
 }
