@@ -350,15 +350,15 @@ namespace Game
             var spriteRenderer = transform.GetComponent<SpriteRenderer>();
             if (spriteRenderer != null)
             {
-                // A set flip flag leaves the axis sign as is; a clear flag negates it.
-                flip.x = spriteRenderer.flipX ? 1f : -1f;
-                flip.y = spriteRenderer.flipY ? 1f : -1f;
+                // A set flip flag negates the axis; a clear flag leaves its sign as is.
+                flip.x = spriteRenderer.flipX ? -1f : 1f;
+                flip.y = spriteRenderer.flipY ? -1f : 1f;
             }
             var unityArmature = transform.GetComponent<DragonBones.UnityArmatureComponent>();
             if (unityArmature != null)
             {
-                flip.x = unityArmature.armature.flipX ? 1f : -1f;
-                flip.y = unityArmature.armature.flipY ? 1f : -1f;
+                flip.x = unityArmature.armature.flipX ? -1f : 1f;
+                flip.y = unityArmature.armature.flipY ? -1f : 1f;
             }
             v3.x *= flip.x;
             v3.y *= flip.y;

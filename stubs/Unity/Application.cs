@@ -123,6 +123,11 @@ namespace UnityEngine
             Screen.width = width;
             Screen.height = height;
             fullScreen = fullscreen;
+            if (fullscreen)
+            {
+                // Full screen sets the display's mode, which currentResolution reports.
+                currentResolution = new Resolution { width = width, height = height, refreshRate = currentResolution.refreshRate };
+            }
         }
     }
 
