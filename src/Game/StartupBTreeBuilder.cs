@@ -12,8 +12,9 @@ namespace Game
         /// </summary>
         public static BehaviorTree<T> BuildStartupBTree<T>(T context)
         {
+            // An empty Parallel is the root: it succeeds on its first tick, so the tree completes.
             BTreeBuilder<T> btreeBuilder = new BTreeBuilder<T>(context);
-            return btreeBuilder.Build(1);
+            return btreeBuilder.Parallel().EndComposite().Build(1);
         }
     }
 }
