@@ -110,9 +110,8 @@ namespace Framework {
         }
 
         public BTreeBuilder<T> EndComposite() {
-            // Composites must be closed explicitly. The node popped last becomes the root that
-            // Build uses.
-            _currentNode = _parentNodeStack.Pop();
+            // Composites must be closed explicitly; the root that Build uses is the first node pushed.
+            _parentNodeStack.Pop();
             return this;
         }
 
@@ -121,7 +120,7 @@ namespace Framework {
         /// </summary>
         /// <param name="updatePeriod">多少帧更新一次，1表示每帧更新，值越大，BehaviourTree占用CPU的时间越少，在游戏中建议使用1~2之间</param>
         public BehaviorTree<T> Build(int updatePeriod = 1) {
-            // The root is the node last popped, so the outermost composite must be closed before
+            // The root is the first node pushed; the outermost composite should be closed before
             // Build.
             return new BehaviorTree<T>(_context, _currentNode, updatePeriod);
         }
@@ -144,9 +143,8 @@ namespace Framework {
         }
 
         private BTreeBuilder<T> EndDecorator() {
-            // Popping the filled decorator returns the stack top to its enclosing parent. If it
-            // was the outermost node, it becomes the root.
-            _currentNode = _parentNodeStack.Pop();
+            // Popping the filled decorator returns the stack top to its enclosing parent.
+            _parentNodeStack.Pop();
             return this;
         }
 
@@ -155,6 +153,9 @@ namespace Framework {
             // the current parent before it becomes the new top.
             if (_parentNodeStack.Count > 0) {
                 SetChildOnParent(composite);
+            }
+            else if (_currentNode == null) {
+                _currentNode = composite;
             }
             _parentNodeStack.Push(composite);
             return this;
