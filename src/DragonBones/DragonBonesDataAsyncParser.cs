@@ -48,15 +48,16 @@ namespace DragonBones
         }
 
         /// <summary>
-        /// Acts only while parsing is still running. Once done, Update has already removed itself.
+        /// Aborts the worker only while parsing is still running. The frame listener is removed
+        /// either way, so a result not yet handed on by Update never fires.
         /// </summary>
         protected override void StopParse()
         {
             if (!isDone)
             {
                 _thread.Abort();
-                MonoSingleton<Scheduler>.Instance.RemoveFrameListener(Update);
             }
+            MonoSingleton<Scheduler>.Instance.RemoveFrameListener(Update);
         }
         
         private void StartParseInThread()

@@ -99,7 +99,8 @@ namespace UnityEngine
 
         public byte[] bytes => _bytes;
 
-        public string text => Encoding.UTF8.GetString(_bytes);
+        /// <summary>Binary content (any NUL byte) reads as empty text, the mark of a binary asset.</summary>
+        public string text => Array.IndexOf(_bytes, (byte)0) < 0 ? Encoding.UTF8.GetString(_bytes) : "";
 
         public override string ToString() => text;
     }
