@@ -91,7 +91,7 @@ namespace Framework
 
         private void OnAllDependenceLoaded()
         {
-            if (resource.loadType == LoadType.Async)
+            if (resource.loadType == ResLoadType.Asynchronize)
             {
                 _coroutine = MonoSingleton<Scheduler>.Instance.StartCoroutine(LoadMain());
             }

@@ -97,7 +97,7 @@ namespace Framework
                 return;
             }
             
-            if (resource.loadType == LoadType.Async)
+            if (resource.loadType == ResLoadType.Asynchronize)
             {
                 _coroutine = MonoSingleton<Scheduler>.Instance.StartCoroutine(LoadAssetAsync());
             }

@@ -58,6 +58,10 @@ namespace Game
             subVersion = (string)node["subVersion"];
             JsonObject fileMD5Node = (JsonObject)node["fileMD5Map"];
             fileMD5Map = new Dictionary<string, string>();
+            foreach (var key in fileMD5Node.Keys)
+            {
+                fileMD5Map.Add(key, (string)fileMD5Node[key]);
+            }
         }
     }
 }

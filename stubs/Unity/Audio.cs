@@ -1,0 +1,102 @@
+// Stand-in for Unity's audio (stubs/Unity): AudioClip, AudioSource and AudioListener play on the host clock; no sound device.
+using System;
+using System.Text;
+
+namespace UnityEngine
+{
+    public enum AudioType
+    {
+        UNKNOWN,
+        MPEG,
+        WAV
+    }
+
+    public sealed class AudioClip : Object
+    {
+        /// <summary>Seconds of sound; from a WAV file's header (data size / byte rate), 0 for other data.</summary>
+        public float length { get; private set; }
+
+        internal static AudioClip FromBytes(string name, byte[] data)
+        {
+            var clip = new AudioClip { name = name };
+            if (data.Length >= 12 && Encoding.ASCII.GetString(data, 0, 4) == "RIFF" && Encoding.ASCII.GetString(data, 8, 4) == "WAVE")
+            {
+                int byteRate = 0, dataSize = 0;
+                for (var at = 12; at + 8 <= data.Length; at += 8 + BitConverter.ToInt32(data, at + 4))
+                {
+                    var id = Encoding.ASCII.GetString(data, at, 4);
+                    if (id == "fmt " && at + 20 <= data.Length)
+                    {
+                        byteRate = BitConverter.ToInt32(data, at + 16);
+                    }
+                    else if (id == "data")
+                    {
+                        dataSize = BitConverter.ToInt32(data, at + 4);
+                        break;
+                    }
+                }
+                clip.length = byteRate > 0 ? dataSize / (float)byteRate : 0f;
+            }
+            return clip;
+        }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1f;
+        public bool mute;
+        public bool loop;
+
+        private bool _playing;
+
+        /// <summary>Seconds played of the clip.</summary>
+        public float time { get; private set; }
+
+        public bool isPlaying => _playing;
+
+        /// <summary>Starts the clip from its beginning; a disabled source or one with no clip does not play.</summary>
+        public void Play()
+        {
+            if (clip != null && isActiveAndEnabled)
+            {
+                _playing = true;
+                time = 0f;
+            }
+        }
+
+        public void Stop()
+        {
+            _playing = false;
+            time = 0f;
+        }
+
+        private void Update()
+        {
+            if (!_playing || AudioListener.pause)
+            {
+                return;
+            }
+            time += Time.deltaTime;
+            if (clip == null || time >= clip.length)
+            {
+                if (loop && clip != null && clip.length > 0f)
+                {
+                    time %= clip.length;
+                }
+                else
+                {
+                    Stop();
+                }
+            }
+        }
+
+        private void OnDisable() => Stop();
+    }
+
+    public class AudioListener : Behaviour
+    {
+        /// <summary>Holds every source where it is while true.</summary>
+        public static bool pause { get; set; }
+    }
+}
