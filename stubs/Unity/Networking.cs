@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityWebRequest and download handlers (stubs/Unity): http(s) through HttpWebRequest on a
-// background task, file:// and jar:file:// read from disk; the result is handed over when the operation is polled.
+// Stand-in for Unity's UnityWebRequest and download handlers (stubs/Unity): http(s) through HttpWebRequest,
+// asynchronously; file:// and jar:file:// read from disk; the result is handed over when the operation is polled.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -28,7 +28,7 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            _task = Task.Run(() => Fetch());
+            _task = Fetch();
             return new UnityWebRequestAsyncOperation(this);
         }
 
@@ -54,7 +54,8 @@ namespace UnityEngine.Networking
             return isDone;
         }
 
-        private byte[] Fetch()
+        /// <summary>Asynchronous all through, so no pool thread waits on the network.</summary>
+        private async Task<byte[]> Fetch()
         {
             try
             {
@@ -63,16 +64,16 @@ namespace UnityEngine.Networking
                     _http = (HttpWebRequest)WebRequest.Create(url);
                     try
                     {
-                        using (var response = (HttpWebResponse)_http.GetResponse())
+                        using (var response = (HttpWebResponse)await _http.GetResponseAsync())
                         {
-                            return Read(response);
+                            return await Read(response);
                         }
                     }
                     catch (WebException e) when (e.Response is HttpWebResponse response)
                     {
                         using (response)
                         {
-                            Read(response);
+                            responseCode = (long)response.StatusCode;
                             _fetchError = $"HTTP/1.1 {responseCode} {response.StatusDescription}";
                             return null;
                         }
@@ -89,7 +90,7 @@ namespace UnityEngine.Networking
                     var entry = zip.GetEntry(path.Substring(bang + 2)) ?? throw new FileNotFoundException("Could not find file " + path);
                     using (var stream = entry.Open())
                     {
-                        return ReadAll(stream);
+                        return await ReadAll(stream);
                     }
                 }
             }
@@ -102,19 +103,19 @@ namespace UnityEngine.Networking
             }
         }
 
-        private byte[] Read(HttpWebResponse response)
+        private async Task<byte[]> Read(HttpWebResponse response)
         {
             responseCode = (long)response.StatusCode;
             using (var stream = response.GetResponseStream())
             {
-                return ReadAll(stream);
+                return await ReadAll(stream);
             }
         }
 
-        private static byte[] ReadAll(Stream stream)
+        private static async Task<byte[]> ReadAll(Stream stream)
         {
             var data = new MemoryStream();
-            stream.CopyTo(data);
+            await stream.CopyToAsync(data);
             return data.ToArray();
         }
 
