@@ -18,17 +18,13 @@ namespace TouchScript
         }
     }
 
-    /// <summary>
-    /// The touch service. Its subscribers and pointers are static: they belong to the service, which outlives a
-    /// world reset, like the persistent instance TouchScript keeps.
-    /// </summary>
+    /// <summary>The touch service: it tells its subscribers of every pointer and hands pointers to the gestures they land on.</summary>
     public class TouchManager : MonoBehaviour
     {
         /// <summary>Screen dots per centimetre; gesture distances are in centimetres. A setting of the host (160 dpi).</summary>
         public static float DotsPerCentimeter = 160 / 2.54f;
 
         private static TouchManager _instance;
-        private static EventHandler<PointerEventArgs> _pressed, _released, _updated, _cancelled;
         private static readonly Dictionary<int, Pointer> Active = new Dictionary<int, Pointer>();
         private static int _nextId;
 
@@ -36,10 +32,7 @@ namespace TouchScript
         public static TouchManager Instance =>
             _instance != null ? _instance : _instance = new GameObject("TouchManager").AddComponent<TouchManager>();
 
-        public event EventHandler<PointerEventArgs> PointersPressed { add => _pressed += value; remove => _pressed -= value; }
-        public event EventHandler<PointerEventArgs> PointersReleased { add => _released += value; remove => _released -= value; }
-        public event EventHandler<PointerEventArgs> PointersUpdated { add => _updated += value; remove => _updated -= value; }
-        public event EventHandler<PointerEventArgs> PointersCancelled { add => _cancelled += value; remove => _cancelled -= value; }
+        public event EventHandler<PointerEventArgs> PointersPressed, PointersReleased, PointersUpdated, PointersCancelled;
 
         private void Awake()
         {
@@ -63,7 +56,7 @@ namespace TouchScript
                 }
             }
             Active[pointer.Id] = pointer;
-            Dispatch(pointer, Phase.Pressed, _pressed);
+            Dispatch(pointer, Phase.Pressed);
             return pointer;
         }
 
@@ -72,19 +65,22 @@ namespace TouchScript
             var pointer = Active[id];
             pointer.PreviousPosition = pointer.Position;
             pointer.Position = position;
-            Dispatch(pointer, Phase.Updated, _updated);
+            Dispatch(pointer, Phase.Updated);
         }
 
         internal static void End(int id, bool cancel)
         {
             var pointer = Active[id];
             Active.Remove(id);
-            Dispatch(pointer, cancel ? Phase.Cancelled : Phase.Released, cancel ? _cancelled : _released);
+            Dispatch(pointer, cancel ? Phase.Cancelled : Phase.Released);
         }
 
-        private static void Dispatch(Pointer pointer, Phase phase, EventHandler<PointerEventArgs> handler)
+        private static void Dispatch(Pointer pointer, Phase phase)
         {
-            handler?.Invoke(Instance, new PointerEventArgs(new[] { pointer }));
+            var manager = Instance;
+            var handler = phase == Phase.Pressed ? manager.PointersPressed : phase == Phase.Updated ? manager.PointersUpdated :
+                phase == Phase.Released ? manager.PointersReleased : manager.PointersCancelled;
+            handler?.Invoke(manager, new PointerEventArgs(new[] { pointer }));
             foreach (var gesture in pointer.gestures.ToArray())
             {
                 if (gesture != null && gesture.isActiveAndEnabled)

@@ -7,7 +7,7 @@ namespace TouchScript.Gestures.TransformGestures.Base
 {
     /// <summary>
     /// Starts once a pointer has moved ScreenTransformThreshold (cm) from where it landed, then reports each
-    /// move; completes when the last pointer is lifted. The deltas keep the last move's values until the next.
+    /// move; completes when the last pointer is lifted or cancelled. The deltas keep the last move's values until the next.
     /// </summary>
     public abstract class TransformGestureBase : Gesture
     {
