@@ -67,7 +67,7 @@ public class StartTests
         Action<float> onFrame = t => frames++, onLate = t => late++, onTime = t => timed++, onShared = t => shared++;
         scheduler.AddFrameListener(2, onFrame, 3);
         scheduler.AddLateFrameListener(1, onLate);
-        scheduler.AddTimeListener(0.5f, onTime);
+        scheduler.AddTimeListener(0.4f, onTime);
         TestGame.Frames(10, 0.25f);
         Assert.Equal(3, frames);
         Assert.Equal(10, late);
@@ -85,7 +85,7 @@ public class StartTests
         scheduler.RemoveTimeListener(onTime);
         TestGame.Frames(2);
         Assert.Equal(4, shared);
-        Assert.Equal(10, late);
+        Assert.Equal(14, late);
     }
 
     [Fact]
