@@ -48,15 +48,11 @@ namespace DragonBones
         }
 
         /// <summary>
-        /// Aborts the worker only while parsing is still running. The frame listener is removed
-        /// either way, so a result not yet handed on by Update never fires.
+        /// Removes the frame listener, so a result not yet handed on by Update never fires. The
+        /// worker is not aborted (Thread.Abort crashes Mono on arm64); it finishes unseen.
         /// </summary>
         protected override void StopParse()
         {
-            if (!isDone)
-            {
-                _thread.Abort();
-            }
             MonoSingleton<Scheduler>.Instance.RemoveFrameListener(Update);
         }
         

@@ -16,11 +16,10 @@ namespace DragonBones
         private readonly Dictionary<string, DragonBonesDataAsyncParser> _parserMap = new Dictionary<string, DragonBonesDataAsyncParser>();
         private readonly Dictionary<string, Action<DragonBonesData>> _callbackMap = new Dictionary<string, Action<DragonBonesData>>();
 
-        public GameObject gameObject { get; private set; }
-
         /// <summary>
-        /// Starts the factory over on the given object: parses still running are stopped and the
-        /// data held so far is dropped.
+        /// Starts the factory over: parses still running are stopped and the data held so far is
+        /// dropped. The game object is the factory's host; this factory builds no armatures, so
+        /// nothing is put on it.
         /// </summary>
         public void Init(GameObject gameObject)
         {
@@ -31,7 +30,6 @@ namespace DragonBones
             _parserMap.Clear();
             _callbackMap.Clear();
             _dataMap.Clear();
-            this.gameObject = gameObject;
         }
 
         /// <summary>
