@@ -1,0 +1,104 @@
+using System.Collections.Generic;
+using System.Linq;
+using Framework;
+using Game;
+using UnityEngine;
+using Xunit;
+
+[Collection("Game")]
+public class AudioTests
+{
+    /// <summary>Starts the game with a bundle of two sounds (0.5 s and 1 s) that AssetPathData knows.</summary>
+    private static AudioManager StartWithSounds()
+    {
+        TestGame.Start();
+        AudioListener.pause = false;
+        ResourceTests.Bundle(PathConfig.AppResPath + "/audio.ab", ("assets/audio/short.wav", ResourceTests.Wav(0.5f)),
+            ("assets/audio/long.wav", ResourceTests.Wav(1f)));
+        var paths = new AssetPathData();
+        paths.Set("assets/audio/short.wav", "audio.ab");
+        paths.Set("assets/audio/long.wav", "audio.ab");
+        LuaResManager.SetAssetPathData(paths);
+        LuaResManager.SetDependenceData(new ABDependenceData());
+        return AudioManager.Instance;
+    }
+
+    private static AudioSource[] Playing(AudioManager audio) =>
+        audio.GetComponents<AudioSource>().Where(s => s.isPlaying).ToArray();
+
+    [Fact]
+    public void ASoundPlaysToItsEndAndCallsBack()
+    {
+        var audio = StartWithSounds();
+        var ended = new List<int>();
+        var id = audio.PlaySound("assets/audio/short.wav", ended.Add);
+        TestGame.Frames(3);
+        var source = Assert.Single(Playing(audio));
+        Assert.Equal(0.5f, source.clip.length);
+        TestGame.Frames(20, 0.02f);
+        Assert.True(source.isPlaying);
+        Assert.Empty(ended);
+        TestGame.Frames(10, 0.02f);
+        Assert.False(source.isPlaying);
+        Assert.Equal(new[] { id }, ended);
+    }
+
+    [Fact]
+    public void PooledPlayersStoppingAndSettingsForLaterPlayers()
+    {
+        var audio = StartWithSounds();
+        var ended = new List<int>();
+        var first = audio.PlaySound("assets/audio/short.wav", ended.Add);
+        TestGame.Frames(45);
+        var sources = audio.GetComponents<AudioSource>().Length;
+        var second = audio.PlaySound("assets/audio/short.wav", ended.Add);
+        Assert.NotEqual(first, second);
+        Assert.Equal(sources, audio.GetComponents<AudioSource>().Length);
+        TestGame.Frames(45);
+        Assert.Equal(new[] { first, second }, ended);
+
+        // A player stops only once no callback holds it.
+        ended.Clear();
+        var held = audio.PlaySound("assets/audio/long.wav", ended.Add);
+        TestGame.Frames(3);
+        audio.StopAudio(held);
+        audio.StopAudio(held, id => { });
+        TestGame.Frames(2);
+        Assert.Single(Playing(audio));
+        audio.StopAudio(held, ended.Add);
+        TestGame.Frames(2);
+        Assert.Empty(Playing(audio));
+        Assert.Empty(ended);
+
+        audio.SetMute(true);
+        audio.SetSoundVolume(0.25f);
+        audio.PlaySound("assets/audio/long.wav");
+        TestGame.Frames(3);
+        var later = Assert.Single(Playing(audio));
+        Assert.Equal((true, 0.25f), (later.mute, later.volume));
+        audio.SetIsPause(true);
+        TestGame.Frames(120);
+        Assert.True(later.isPlaying);
+        audio.SetIsPause(false);
+        TestGame.Frames(65);
+        Assert.False(later.isPlaying);
+
+        var failed = audio.PlaySound("assets/audio/none.wav", ended.Add);
+        TestGame.Frames(2);
+        Assert.Equal(new[] { failed }, ended);
+    }
+
+    [Fact]
+    public void LuaCallbackGetsItsTableFirst()
+    {
+        StartWithSounds();
+        var id = TestGame.Lua(@"
+            owner = {}
+            function owner:done(id) owner.got = { self == owner, id } end
+            return CS.Framework.AudioManager.Instance:PlaySound('assets/audio/short.wav', owner.done, owner)")[0];
+        TestGame.Frames(40);
+        var got = TestGame.Lua("return owner.got[1], owner.got[2]");
+        Assert.Equal(true, got[0]);
+        Assert.Equal(System.Convert.ToInt32(id), System.Convert.ToInt32(got[1]));
+    }
+}
