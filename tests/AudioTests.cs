@@ -3,6 +3,7 @@ using System.Linq;
 using Framework;
 using Game;
 using UnityEngine;
+using XLua;
 using Xunit;
 
 [Collection("Game")]
@@ -83,6 +84,16 @@ public class AudioTests
         TestGame.Frames(65);
         Assert.False(later.isPlaying);
 
+        audio.PlayBGM("assets/audio/short.wav");
+        TestGame.Frames(3);
+        var bgm = audio.GetComponents<AudioSource>()[0];
+        TestGame.Frames(60);
+        Assert.Equal((true, true, 0.5f), (bgm.isPlaying, bgm.mute, bgm.clip.length));
+        audio.StopBGM("assets/audio/long.wav");
+        Assert.True(bgm.isPlaying);
+        audio.StopBGM("assets/audio/short.wav");
+        Assert.False(bgm.isPlaying);
+
         var failed = audio.PlaySound("assets/audio/none.wav", ended.Add);
         TestGame.Frames(2);
         Assert.Equal(new[] { failed }, ended);
@@ -92,13 +103,14 @@ public class AudioTests
     public void LuaCallbackGetsItsTableFirst()
     {
         StartWithSounds();
-        var id = TestGame.Lua(@"
+        var lua = TestGame.Lua(@"
             owner = {}
             function owner:done(id) owner.got = { self == owner, id } end
-            return CS.Framework.AudioManager.Instance:PlaySound('assets/audio/short.wav', owner.done, owner)")[0];
+            return owner.done, owner");
+        var id = AudioManager.Instance.PlaySound("assets/audio/short.wav", (LuaFunction)lua[0], (LuaTable)lua[1]);
         TestGame.Frames(40);
         var got = TestGame.Lua("return owner.got[1], owner.got[2]");
         Assert.Equal(true, got[0]);
-        Assert.Equal(System.Convert.ToInt32(id), System.Convert.ToInt32(got[1]));
+        Assert.Equal(id, System.Convert.ToInt32(got[1]));
     }
 }

@@ -145,6 +145,7 @@ public class ResourceTests
                 end
                 local a, b, c = { name = 'a' }, { name = 'b' }, { name = 'c' }
                 local resManager = CS.Game.LuaResManager
+                resManager.SetDependenceData(CS.Framework.ABDependenceData())
                 resManager.Load('shaders.ab', done, a)
                 resManager.Load('shaders.ab', done, b)
                 resManager.Load('shaders.ab', done, c)

@@ -49,9 +49,7 @@ namespace UnityEngine
         public bool loop;
 
         private bool _playing;
-
-        /// <summary>Seconds played of the clip.</summary>
-        public float time { get; private set; }
+        private float _time;
 
         public bool isPlaying => _playing;
 
@@ -61,14 +59,14 @@ namespace UnityEngine
             if (clip != null && isActiveAndEnabled)
             {
                 _playing = true;
-                time = 0f;
+                _time = 0f;
             }
         }
 
         public void Stop()
         {
             _playing = false;
-            time = 0f;
+            _time = 0f;
         }
 
         private void Update()
@@ -77,12 +75,12 @@ namespace UnityEngine
             {
                 return;
             }
-            time += Time.deltaTime;
-            if (clip == null || time >= clip.length)
+            _time += Time.deltaTime;
+            if (clip == null || _time >= clip.length)
             {
                 if (loop && clip != null && clip.length > 0f)
                 {
-                    time %= clip.length;
+                    _time %= clip.length;
                 }
                 else
                 {
