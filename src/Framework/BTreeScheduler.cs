@@ -34,13 +34,11 @@ namespace Framework
 
         public void StopAll()
         {
-            for (int count = _treeList.Count, i = 0; i < count; i++)
+            // Inside Update every tree is queued as by Stop, so the loop there keeps valid indices.
+            for (int i = _treeList.Count - 1; i >= 0; i--)
             {
-                _treeList[i].Dispose();
+                StopByIndex(i);
             }
-
-            _treeList.Clear();
-            _toRemoveIndexList.Clear();
         }
 
         public void Update()
@@ -55,7 +53,7 @@ namespace Framework
                     // ticked again.
                     if (_toRemoveIndexList.IndexOf(i) == -1 && _treeList[i].Tick() != TaskStatus.Running)
                     {
-                        _toRemoveIndexList.Add(i);
+                        StopByIndex(i);
                     }
                 }
 
@@ -80,7 +78,11 @@ namespace Framework
         {
             if (_isLock)
             {
-                _toRemoveIndexList.Add(index);
+                // Queued once, even for a tree that stops itself and then ends in the same tick.
+                if (_toRemoveIndexList.IndexOf(index) == -1)
+                {
+                    _toRemoveIndexList.Add(index);
+                }
                 return;
             }
 
