@@ -2,7 +2,6 @@
 // and plays on the host clock with pause, seek and loop; decodes and renders no picture or sound.
 using System;
 using System.IO;
-using System.Text;
 using UnityEngine;
 
 namespace RenderHeads.Media.AVProVideo
@@ -143,17 +142,17 @@ namespace RenderHeads.Media.AVProVideo
             {
                 var start = s.Position;
                 var size = (long)ReadUInt(s, 4);
-                var type = Encoding.ASCII.GetString(new[] { (byte)ReadUInt(s, 1), (byte)ReadUInt(s, 1), (byte)ReadUInt(s, 1), (byte)ReadUInt(s, 1) });
+                var type = ReadUInt(s, 4);
                 size = size == 1 ? (long)ReadUInt(s, 8) : size == 0 ? end - start : size;
                 if (size < 8 || start + size > end)
                 {
                     return -1;
                 }
-                if (type == "moov")
+                if (type == 0x6D6F6F76) // moov
                 {
                     return ReadDurationMs(s, start + size);
                 }
-                if (type == "mvhd")
+                if (type == 0x6D766864) // mvhd
                 {
                     var longFields = ReadUInt(s, 1) == 1;
                     ReadUInt(s, 3);
