@@ -19,8 +19,8 @@ public static class TestGame
     public static string Start()
     {
         Host.Reset();
-        ResCache.RemoveAllResources();
         LoaderCache.RemoveAllLoaders();
+        ResCache.RemoveAllResources();
         foreach (var type in new[] { typeof(Singleton<ResManager>), typeof(Singleton<LuaTouchManager>) })
         {
             type.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
