@@ -82,7 +82,12 @@ namespace UnityEngine.UI
         /// <summary>The mesh of the last rebuild (stand-in only; Unity hands it to the canvas renderer).</summary>
         public VertexHelper mesh { get; } = new VertexHelper();
 
-        protected virtual void OnEnable() => SetVerticesDirty();
+        /// <summary>A rebuild pending when the object went inactive was stopped with its coroutines: ask again.</summary>
+        protected virtual void OnEnable()
+        {
+            _dirty = false;
+            SetVerticesDirty();
+        }
 
         /// <summary>The mesh is rebuilt at the end of the frame while the graphic is on.</summary>
         public virtual void SetVerticesDirty()
