@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using MoonSharp.Interpreter;
 using MoonSharp.Interpreter.Interop;
+using MoonSharp.Interpreter.Interop.RegistrationPolicies;
 
 namespace XLua
 {
@@ -138,12 +139,7 @@ namespace XLua
             LuaDLL.lua_CSFunction csIndexer, LuaDLL.lua_CSFunction csNewIndexer, Type baseType,
             LuaDLL.lua_CSFunction arrayIndexer, LuaDLL.lua_CSFunction arrayNewIndexer)
         {
-            // Objects of the type that reach Lua any way (also as results of reflected calls) go through the wrap.
-            if (!(UserData.GetDescriptorForType(type, false) is TypeDesc))
-            {
-                UserData.UnregisterType(type);
-                UserData.RegisterType(type, TypeDesc.Get(type));
-            }
+            TypeDesc.Get(type);
         }
 
         public static void BeginClassRegister(Type type, RealStatePtr L, LuaDLL.lua_CSFunction creator, int classFieldCount,
@@ -163,31 +159,36 @@ namespace XLua
         }
     }
 
-    /// <summary>How a C# type looks from Lua: its wrap's functions when it has one, else MoonSharp's reflection.
-    /// Calling the type (the class value) constructs.</summary>
+    /// <summary>How a C# type looks from Lua: its wrap's functions when the LuaEnv has one, else MoonSharp's
+    /// reflection, whose C# exceptions become Lua errors. Calling the type (the class value) constructs.</summary>
     internal class TypeDesc : IUserDataDescriptor
     {
-        static readonly Dictionary<Type, TypeDesc> all = new Dictionary<Type, TypeDesc>();
-        readonly StandardUserDataDescriptor std;
+        readonly IUserDataDescriptor std;
 
-        public Type Type { get; }
-        public string Name => Type.FullName;
+        public Type Type => std.Type;
+        public string Name => std.Name;
 
-        TypeDesc(Type type)
+        TypeDesc(IUserDataDescriptor std)
         {
-            Type = type;
-            std = new StandardUserDataDescriptor(type, InteropAccessMode.Default, null);
+            this.std = std;
         }
 
         internal static TypeDesc Get(Type type)
         {
-            lock (all)
+            return (TypeDesc)UserData.RegisterType(type, InteropAccessMode.Default, null);
+        }
+
+        // Registration policy: every type that reaches Lua is described through a TypeDesc.
+        internal class Policy : IRegistrationPolicy
+        {
+            public bool AllowTypeAutoRegistration(Type type)
             {
-                if (!all.TryGetValue(type, out var d))
-                {
-                    all[type] = d = new TypeDesc(type);
-                }
-                return d;
+                return true;
+            }
+
+            public IUserDataDescriptor HandleRegistration(IUserDataDescriptor newDescriptor, IUserDataDescriptor oldDescriptor)
+            {
+                return newDescriptor == null ? null : oldDescriptor ?? newDescriptor as TypeDesc ?? new TypeDesc(newDescriptor);
             }
         }
 
@@ -195,6 +196,28 @@ namespace XLua
         {
             var env = LuaEnv.Of(script);
             return env != null && env.translator.wraps.TryGetValue(Type, out var w) ? w : null;
+        }
+
+        static DynValue Guard(Func<DynValue> f)
+        {
+            try
+            {
+                return f();
+            }
+            catch (Exception e) when (!(e is InterpreterException))
+            {
+                throw new ScriptRuntimeException("c# exception:" + ((e as TargetInvocationException)?.InnerException ?? e).Message);
+            }
+        }
+
+        static DynValue Guarded(DynValue v)
+        {
+            if (v?.Type != DataType.ClrFunction)
+            {
+                return v;
+            }
+            var call = v.Callback.ClrCallback;
+            return DynValue.NewCallback((ctx, args) => Guard(() => call(ctx, args)), v.Callback.Name);
         }
 
         public DynValue Index(Script script, object obj, DynValue index, bool isDirectIndexing)
@@ -214,7 +237,7 @@ namespace XLua
                     return Wrap.Call(script, f, UserData.Create(obj, this));
                 }
             }
-            return std.Index(script, obj, index, isDirectIndexing);
+            return Guarded(Guard(() => std.Index(script, obj, index, isDirectIndexing)));
         }
 
         public bool SetIndex(Script script, object obj, DynValue index, DynValue value, bool isDirectIndexing)
@@ -222,7 +245,7 @@ namespace XLua
             var f = obj == null ? null : WrapIn(script)?.Find(Utils.SETTER_IDX, index.Type == DataType.String ? index.String : null);
             if (f == null)
             {
-                return std.SetIndex(script, obj, index, value, isDirectIndexing);
+                return Guard(() => DynValue.NewBoolean(std.SetIndex(script, obj, index, value, isDirectIndexing))).Boolean;
             }
             Wrap.Call(script, f, UserData.Create(obj, this), value);
             return true;
@@ -237,11 +260,11 @@ namespace XLua
                 {
                     return Wrap.Callback(w.ctor);
                 }
-                var create = std.Index(script, null, DynValue.NewString("__new"), true);
+                var create = Index(script, null, DynValue.NewString("__new"), true);
                 return create == null ? null : DynValue.NewCallback((ctx, args) => DynValue.NewTailCallReq(create, args.GetArray(1)));
             }
             var f = obj == null ? null : w?.Find(Utils.OBJ_META_IDX, metaname);
-            return f != null ? Wrap.Callback(f) : std.MetaIndex(script, obj, metaname);
+            return f != null ? Wrap.Callback(f) : Guarded(std.MetaIndex(script, obj, metaname));
         }
 
         public string AsString(object obj)
@@ -284,9 +307,12 @@ namespace XLua
             detector.GetField("<IsRunningOnClr4>k__BackingField", F)?.SetValue(null, true);
             detector.GetField("m_AutoDetectionsDone", F)?.SetValue(null, true);
             Script.DefaultOptions.DebugPrint = s => UnityEngine.Debug.Log(s);
-            UserData.RegistrationPolicy = InteropRegistrationPolicy.Automatic;
+            UserData.RegistrationPolicy = new TypeDesc.Policy();
             var c = Script.GlobalOptions.CustomConverters;
-            c.SetScriptToClrCustomConversion(DataType.Function, typeof(LuaFunction), v => new LuaFunction(LuaEnv.Of(v.Function.OwnerScript), v));
+            // A C# function value has no owner script; it is called in the newest LuaEnv.
+            Func<DynValue, object> function = v => new LuaFunction(LuaEnv.Of(v.Function?.OwnerScript) ?? LuaEnv.latest, v);
+            c.SetScriptToClrCustomConversion(DataType.Function, typeof(LuaFunction), function);
+            c.SetScriptToClrCustomConversion(DataType.ClrFunction, typeof(LuaFunction), function);
             c.SetScriptToClrCustomConversion(DataType.Table, typeof(LuaTable), v => new LuaTable(LuaEnv.Of(v.Table.OwnerScript), v));
             c.SetClrToScriptCustomConversion(typeof(LuaFunction), (s, o) => ((LuaBase)o).value);
             c.SetClrToScriptCustomConversion(typeof(LuaTable), (s, o) => ((LuaBase)o).value);
@@ -321,7 +347,7 @@ namespace XLua
             {
                 return b.value;
             }
-            return wraps.ContainsKey(o.GetType()) ? UserData.Create(o, TypeDesc.Get(o.GetType())) : DynValue.FromObject(env.script, o);
+            return DynValue.FromObject(env.script, o);
         }
 
         /// <summary>The value as the C# type asks: functions become LuaFunction or a delegate, tables LuaTable,

@@ -14,6 +14,7 @@ namespace XLua
         public delegate byte[] CustomLoader(ref string filepath);
 
         static readonly ConditionalWeakTable<Script, LuaEnv> envs = new ConditionalWeakTable<Script, LuaEnv>();
+        internal static LuaEnv latest;
         internal readonly Script script;
         internal readonly ObjectTranslator translator;
         readonly List<CustomLoader> loaders = new List<CustomLoader>();
@@ -27,6 +28,7 @@ namespace XLua
             ObjectTranslator.Setup();
             script = new Script(CoreModules.Preset_Complete);
             envs.Add(script, this);
+            latest = this;
             translator = new ObjectTranslator(this);
             Global = new LuaTable(this, DynValue.NewTable(script.Globals));
             var package = script.Globals.Get("package");
