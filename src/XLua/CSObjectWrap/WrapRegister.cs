@@ -10,6 +10,7 @@ namespace XLua
         partial void RegisterWraps(RealStatePtr L)
         {
             FrameworkShaderUtilWrap.__Register(L);
+            GameAVProUIVideoPlayerWrap.__Register(L);
         }
     }
 }
