@@ -41,6 +41,9 @@ namespace XLua
             package.Table["loaded"] = loaded;
             script.Globals["require"] = DynValue.NewCallback(Require, "require");
             script.Globals["CS"] = translator.Namespace("");
+            // typeof(CS.X) is the System.Type of a class value.
+            script.Globals["typeof"] = DynValue.NewCallback((ctx, args) =>
+                UserData.Create(args[0].UserData?.Descriptor.Type ?? throw new ScriptRuntimeException("typeof: not a C# type")), "typeof");
             RegisterWraps(new RealStatePtr(this));
         }
 
@@ -85,8 +88,16 @@ namespace XLua
                 {
                     continue;
                 }
-                var fn = script.LoadString(Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'), null, path);
-                var result = script.Call(fn, name).ToScalar();
+                DynValue result;
+                try
+                {
+                    result = script.Call(script.LoadString(Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'), null, path), name).ToScalar();
+                }
+                catch (InterpreterException e)
+                {
+                    // The module's own position stays in the message that pcall or the caller sees.
+                    throw new ScriptRuntimeException(e.DecoratedMessage ?? e.Message) { DoNotDecorateMessage = true };
+                }
                 if (result.IsNil())
                 {
                     result = loaded.RawGet(name) ?? DynValue.True;
