@@ -103,11 +103,10 @@ public class AudioTests
     public void LuaCallbackGetsItsTableFirst()
     {
         StartWithSounds();
-        var lua = TestGame.Lua(@"
+        var id = System.Convert.ToInt32(TestGame.Lua(@"
             owner = {}
             function owner:done(id) owner.got = { self == owner, id } end
-            return owner.done, owner");
-        var id = AudioManager.Instance.PlaySound("assets/audio/short.wav", (LuaFunction)lua[0], (LuaTable)lua[1]);
+            return CS.Framework.AudioManager.Instance:PlaySound('assets/audio/short.wav', owner.done, owner)")[0]);
         TestGame.Frames(40);
         var got = TestGame.Lua("return owner.got[1], owner.got[2]");
         Assert.Equal(true, got[0]);

@@ -237,7 +237,13 @@ namespace XLua
                     return Wrap.Call(script, f, UserData.Create(obj, this));
                 }
             }
-            return Guarded(Guard(() => std.Index(script, obj, index, isDirectIndexing)));
+            var v = Guard(() => std.Index(script, obj, index, isDirectIndexing));
+            if (v == null && obj == null && Type.BaseType != null && Type.BaseType != typeof(object))
+            {
+                // Static members declared on a base type, such as MonoSingleton<T>.Instance.
+                return Get(Type.BaseType).Index(script, null, index, isDirectIndexing);
+            }
+            return Guarded(v);
         }
 
         public bool SetIndex(Script script, object obj, DynValue index, DynValue value, bool isDirectIndexing)
