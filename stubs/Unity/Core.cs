@@ -4,14 +4,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
     public partial class Object
     {
         private static int _nextId;
-        private readonly int _id = ++_nextId;
+        private int _id = ++_nextId;
         private string _name = "";
         internal bool destroyed;
         internal bool dontDestroyOnLoad;
@@ -72,7 +71,7 @@ namespace UnityEngine
         internal object MemberwiseCloneObject()
         {
             var copy = (Object)MemberwiseClone();
-            typeof(Object).GetField("_id", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(copy, ++_nextId);
+            copy._id = ++_nextId;
             copy.name = name + "(Clone)";
             return copy;
         }
@@ -90,7 +89,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool isAsset;
-        private bool _activeSelf = true;
+        internal bool _activeSelf = true;
 
         public int layer;
         public string tag = "Untagged";

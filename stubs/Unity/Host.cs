@@ -260,7 +260,8 @@ namespace UnityEngine
         private static GameObject CloneTree(GameObject original, Dictionary<Object, Object> map)
         {
             var go = new GameObject(original.name, original.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
-            go.SetActiveSilently(original.activeSelf);
+            // Set without lifecycle calls while the copy is being built.
+            go._activeSelf = original.activeSelf;
             go.layer = original.layer;
             go.tag = original.tag;
             map[original] = go;
@@ -368,12 +369,6 @@ namespace UnityEngine
                     co.Step();
                 }
             }
-        }
-
-        /// <summary>Marks the object active or not without lifecycle calls (while it is being built).</summary>
-        internal static void SetActiveSilently(this GameObject go, bool value)
-        {
-            typeof(GameObject).GetField("_activeSelf", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(go, value);
         }
     }
 
