@@ -100,6 +100,19 @@ public class AudioTests
     }
 
     [Fact]
+    public void AReusedWarnPlayerCallsOnlyItsOwnCallbacks()
+    {
+        var audio = StartWithSounds();
+        var ended = new List<int>();
+        var first = audio.PlayWarn("assets/audio/short.wav", ended.Add);
+        TestGame.Frames(45);
+        var second = audio.PlayWarn("assets/audio/short.wav");
+        Assert.False(second.HasCompleteCallback());
+        TestGame.Frames(45);
+        Assert.Equal(new[] { first }, ended);
+    }
+
+    [Fact]
     public void LuaCallbackGetsItsTableFirst()
     {
         StartWithSounds();

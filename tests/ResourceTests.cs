@@ -207,13 +207,15 @@ public class ResourceTests
         try
         {
             var got = new Dictionary<string, Resource>();
+            var calls = 0;
             foreach (var name in new[] { "a.txt", "b.bytes", "c.png", "d.wav", "e.ab", "missing.txt" })
             {
                 ResManager.Instance.Load(url + name, r => got[name] = r);
             }
+            ResManager.Instance.Load(url + "missing.txt", r => calls++);
             ResManager.Instance.Load($"file://{www}/a.txt", r => got["file"] = r);
             ResManager.Instance.Load($"file://{www}/none.txt", r => got["no file"] = r);
-            Until(() => got.Count == 8);
+            Until(() => got.Count == 8 && calls == 1);
             Assert.Equal("text", got["a.txt"].GetText());
             Assert.Equal(new byte[] { 1, 2, 3 }, got["b.bytes"].GetBytes());
             Assert.Equal((7, 9), (got["c.png"].GetAsset<Texture2D>().width, got["c.png"].GetAsset<Texture2D>().height));
@@ -227,7 +229,7 @@ public class ResourceTests
             Resource retried = null;
             ResManager.Instance.Load(url + "missing.txt", r => retried = r);
             Until(() => retried != null);
-            Assert.Equal((null, "found"), (retried.error, retried.GetText()));
+            Assert.Equal((null, "found", 1), (retried.error, retried.GetText(), calls));
         }
         finally
         {

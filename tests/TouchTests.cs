@@ -106,8 +106,10 @@ public class TouchTests
         host.moveTab = new GameObject("Marker").transform;
         host.tabs = Enumerable.Range(0, 3).Select(i =>
         {
-            var tab = new GameObject("Tab" + i).AddComponent<Tab>();
-            tab.transform.SetParent(hostGO.transform);
+            // Added under the inactive host, so TabHost's Awake runs before the tab's own.
+            var tabGO = new GameObject("Tab" + i);
+            tabGO.transform.SetParent(hostGO.transform);
+            var tab = tabGO.AddComponent<Tab>();
             tab.transform.localPosition = new Vector3(100 * i, 0, 0);
             tab.select = new GameObject("Select");
             tab.unSelect = new GameObject("Unselect");

@@ -462,6 +462,7 @@ namespace Framework {
         }
 
         private void ReleaseAudioWarn(AudioPlayer audioSound) {
+            audioSound.RemoveAllCompleteCallback();
             if (audioSound.GetAudioPath() != null) {
                 audioSound.Stop();
             }

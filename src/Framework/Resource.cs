@@ -110,12 +110,13 @@ namespace Framework
         }
 
         /// <summary>
-        /// Clears only the done flag and the error; completeEvent subscribers stay attached.
+        /// Clears the done flag, the error and the completeEvent subscribers of the failed load.
         /// </summary>
         public void ResetWhenError()
         {
             this.isDone = false;
             this.error = null;
+            this.completeEvent = null;
         }
 
         public bool HasCompleteEvent()

@@ -46,10 +46,14 @@ namespace Game
         /// </summary>
         public void Awake()
         {
+            if (_isInited)
+            {
+                return;
+            }
             _pressGesture = gameObject.AddComponent<PressGesture>();
             _pressGesture.Pressed += OnTabPressed;
-            // TabHost checks this flag so that Awake is not run twice, which would add a second
-            // PressGesture.
+            // Awake and TabHost check this flag so that Awake is not run twice, which would add a
+            // second PressGesture.
             _isInited = true;
         }
 
