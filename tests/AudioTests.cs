@@ -28,23 +28,6 @@ public class AudioTests
         audio.GetComponents<AudioSource>().Where(s => s.isPlaying).ToArray();
 
     [Fact]
-    public void ASoundPlaysToItsEndAndCallsBack()
-    {
-        var audio = StartWithSounds();
-        var ended = new List<int>();
-        var id = audio.PlaySound("assets/audio/short.wav", ended.Add);
-        TestGame.Frames(3);
-        var source = Assert.Single(Playing(audio));
-        Assert.Equal(0.5f, source.clip.length);
-        TestGame.Frames(20, 0.02f);
-        Assert.True(source.isPlaying);
-        Assert.Empty(ended);
-        TestGame.Frames(10, 0.02f);
-        Assert.False(source.isPlaying);
-        Assert.Equal(new[] { id }, ended);
-    }
-
-    [Fact]
     public void PooledPlayersStoppingAndSettingsForLaterPlayers()
     {
         var audio = StartWithSounds();

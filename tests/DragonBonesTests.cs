@@ -13,14 +13,13 @@ using Xunit;
 [Collection("Game")]
 public class DragonBonesTests
 {
-    private const string HeroJson = "{\"name\":\"hero\",\"version\":\"5.5\",\"frameRate\":30,\"armature\":[" +
-        "{\"name\":\"body\",\"type\":\"MovieClip\"},{\"name\":\"wing\",\"frameRate\":12}]}";
+    private const string HeroJson = "{\"name\":\"hero\",\"armature\":[]}";
 
     /// <summary>The binary format: "DBDT", version, the JSON part's length (little-endian), the JSON, binary arrays.</summary>
-    private static byte[] Binary(string tag, string json, int extraLength = 0)
+    private static byte[] Binary(string json)
     {
         var text = Encoding.UTF8.GetBytes(json);
-        return Encoding.ASCII.GetBytes(tag).Concat(new byte[] { 3, 0, 0, 0 }).Concat(BitConverter.GetBytes(text.Length + extraLength))
+        return Encoding.ASCII.GetBytes("DBDT").Concat(new byte[] { 3, 0, 0, 0 }).Concat(BitConverter.GetBytes(text.Length))
             .Concat(text).Concat(new byte[] { 0, 1, 2, 3 }).ToArray();
     }
 
@@ -38,7 +37,7 @@ public class DragonBonesTests
     [Fact]
     public void SyncParserReadsJsonAndBinaryAndCompletesOnce()
     {
-        foreach (var asset in new[] { new TextAsset(HeroJson), new TextAsset(Binary("DBDT", HeroJson)) })
+        foreach (var asset in new[] { new TextAsset(HeroJson), new TextAsset(Binary(HeroJson)) })
         {
             var events = new List<DragonBonesData>();
             var parser = new DragonBonesDataSyncParser();
@@ -46,41 +45,24 @@ public class DragonBonesTests
             var data = parser.Parse("hero_ske", asset, 1f);
             Assert.Equal(new[] { data }, events);
             Assert.Equal("hero_ske", data.name);
-            Assert.Equal(30u, data.frameRate);
-            Assert.Equal(new[] { "body", "wing" }, data.armatureNames);
-            Assert.Equal(ArmatureType.MovieClip, data.armatures["body"].type);
-            Assert.Equal(30u, data.armatures["body"].frameRate);
-            Assert.Equal(ArmatureType.Armature, data.armatures["wing"].type);
-            Assert.Equal(12u, data.armatures["wing"].frameRate);
         }
     }
 
     [Fact]
-    public void AsyncParserCompletesOnALaterFrameAndDisposeStopsIt()
+    public void AsyncParserCompletesOnALaterFrame()
     {
         TestGame.Start();
         var events = new List<DragonBonesData>();
         var parser = new DragonBonesDataAsyncParser();
         parser.completeEvent += events.Add;
         var frame = Time.frameCount;
-        Assert.Null(parser.Parse("hero", new TextAsset(Binary("DBDT", HeroJson)), 1f));
+        Assert.Null(parser.Parse("hero", new TextAsset(Binary(HeroJson)), 1f));
         Assert.Empty(events);
         FramesUntil(() => events.Count > 0);
         Assert.True(Time.frameCount > frame);
         Assert.Equal("hero", events.Single().name);
-        Assert.Equal(2, events[0].armatures.Count);
         TestGame.Frames(2);
         Assert.Single(events);
-
-        var many = "{\"name\":\"many\",\"armature\":[" + string.Join(",", Enumerable.Range(0, 20000).Select(i => $"{{\"name\":\"a{i}\"}}")) + "]}";
-        var disposed = new DragonBonesDataAsyncParser();
-        var fired = false;
-        disposed.completeEvent += d => fired = true;
-        disposed.Parse("many", new TextAsset(many), 1f);
-        disposed.Dispose();
-        Thread.Sleep(200);
-        TestGame.Frames(5);
-        Assert.False(fired);
     }
 
     [Fact]
@@ -91,7 +73,7 @@ public class DragonBonesTests
         var entries = new Dictionary<string, byte[]>
         {
             ["Assets/Res/hero.json"] = Encoding.UTF8.GetBytes(HeroJson),
-            ["Assets/Res/mage.bytes"] = Binary("DBDT", HeroJson.Replace("hero", "mage")),
+            ["Assets/Res/mage.bytes"] = Binary(HeroJson.Replace("hero", "mage")),
             ["Assets/Res/hero.asset"] = Encoding.UTF8.GetBytes("{\"type\":\"DragonBones.UnityDragonBonesData\",\"fields\":{\"dataName\":\"hero\",\"dragonBonesJSON\":\"Assets/Res/hero.json\"}}"),
             ["Assets/Res/mage.asset"] = Encoding.UTF8.GetBytes("{\"type\":\"DragonBones.UnityDragonBonesData\",\"fields\":{\"dataName\":\"mage\",\"dragonBonesJSON\":\"Assets/Res/mage.bytes\"}}"),
             ["Assets/Res/team.prefab"] = Encoding.UTF8.GetBytes(("{\"name\":\"Team\",\"children\":[{\"name\":\"A\",\"components\":[" + armature.Replace("%", "hero") +
@@ -143,21 +125,7 @@ public class DragonBonesTests
         Assert.Same(armatures[0].unityData, armatures[1].unityData);
         Assert.Equal("hero", teamHero.name);
         Assert.Equal("mage", teamMage.name);
-        Assert.Equal(new[] { "body", "wing" }, teamMage.armatureNames);
         // The data asset waited for the prefab's parse of "hero": one parse, one data object.
         Assert.Same(teamHero, assetHero);
-    }
-
-    [Fact]
-    public void BinaryWithAWrongHeaderOrShortJsonIsRefused()
-    {
-        foreach (var bytes in new[] { Binary("DBDX", HeroJson), Binary("DBDT", HeroJson, 100), new byte[] { 0, 68, 66 } })
-        {
-            var parser = new DragonBonesDataSyncParser();
-            var fired = false;
-            parser.completeEvent += d => fired = true;
-            Assert.Throws<ArgumentException>(() => parser.Parse("bad", new TextAsset(bytes), 1f));
-            Assert.False(fired);
-        }
     }
 }

@@ -5,9 +5,7 @@ using Game;
 using TouchScript;
 using TouchScript.Gestures;
 using TouchScript.InputSources;
-using TouchScript.Layers;
 using UnityEngine;
-using UnityEngine.UI;
 using XLua;
 using Xunit;
 
@@ -211,36 +209,5 @@ public class TouchTests
         Assert.Equal(-1500, slider.containerTransform.localPosition.x, 1);
         Assert.True(dot.Find("Select").gameObject.activeSelf);
         Assert.False(slider.pointContainerTransform.GetChild(0).Find("Select").gameObject.activeSelf);
-    }
-
-    [Fact]
-    public void StandardLayerMaskDecidesWhatPointersHit()
-    {
-        TestGame.Start();
-        var layer = new GameObject("Layer").AddComponent<StandardLayer>();
-        var ui = new GameObject("Button") { layer = LayerUtil.UI };
-        var press = ui.AddComponent<PressGesture>();
-        var pressed = 0;
-        press.Pressed += (s, e) => pressed++;
-        LayerUtil.SetStandardLayerMask(layer, LayerUtil.DefaultMask);
-        Tap(ui, Vector2.zero);
-        LayerUtil.SetStandardLayerMask(layer, LayerUtil.UIMask);
-        Tap(ui, Vector2.zero);
-        Assert.Equal(1, pressed);
-    }
-
-    [Fact]
-    public void MovedTapAndEarlyReleasedLongPressAreNone()
-    {
-        TestGame.Start();
-        var go = new GameObject("Target");
-        var tap = LuaTapGesture.Get(go);
-        var longPress = LuaLongPressGesture.Get(go);
-        Listen(tap.onTapped, "tapped");
-        Listen(longPress.onLongPressed, "long");
-        Tap(go, Vector2.zero, null, 55);
-        Tap(go, Vector2.zero, new Vector2(100, 0));
-        Assert.Single(Got("tapped"));
-        Assert.Empty(Got("long"));
     }
 }

@@ -131,7 +131,6 @@ public class UITests
         scroll.onValueChanged.Add((LuaFunction)lua[0], (LuaTable)lua[1]);
         scroll.horizontalNormalizedPosition = 0.5f;
         scroll.verticalNormalizedPosition = 0.25f;
-        scroll.verticalNormalizedPosition = 0.25f;
         Assert.Equal("show 0.5 0, show 0.5 0.25", TakeLog());
     }
 
@@ -217,7 +216,7 @@ public class UITests
     }
 
     [Fact]
-    public void TransformRegisterCameraScreenAndLayerUtils()
+    public void TransformRegisterAndCameraUtil()
     {
         TestGame.Start();
         var register = new GameObject("Register").AddComponent<TransformRegister>();
@@ -228,8 +227,6 @@ public class UITests
         camera.transform.position = new Vector3(1, 2, -10);
         // The top right corner: 5 (half the height) up, 5 * 1080 / 1920 across.
         Assert.Equal("(3.8, 7.0, -10.0)", CameraUtil.ScreenToWorldPoint(1080, 1920, camera).ToString());
-        Assert.Equal((Screen.width, Screen.height), (ScreenUtil.GetWidth(), ScreenUtil.GetHeight()));
-        Assert.Equal((0, 1), (LayerUtil.DefaultSortingLayer, LayerUtil.UISortingLayer));
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for the DragonBones runtime's data parsers (stubs/DragonBones): deserialized JSON, or the binary format's JSON part, to DragonBonesData.
+// Stand-in for the DragonBones runtime's data parsers (stubs/DragonBones): checks deserialized JSON, or the binary format's JSON part, and gives a DragonBonesData whose name the caller sets.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -7,43 +7,14 @@ namespace DragonBones
 {
     public class ObjectDataParser
     {
-        /// <summary>Frame rate of data that names none.</summary>
-        public const uint DefaultFrameRate = 24;
-
         public virtual DragonBonesData ParseDragonBonesData(object rawData, float scale = 1f)
         {
-            var raw = rawData as Dictionary<string, object>;
-            if (raw == null)
+            if (!(rawData is Dictionary<string, object>))
             {
                 throw new ArgumentException("DragonBones data is not a JSON object.");
             }
-            var data = new DragonBonesData
-            {
-                name = Get(raw, "name", ""),
-                version = Get(raw, "version", ""),
-                frameRate = Get(raw, "frameRate", DefaultFrameRate)
-            };
-            if (raw.TryGetValue("armature", out var list) && list is List<object> armatures)
-            {
-                foreach (Dictionary<string, object> rawArmature in armatures)
-                {
-                    ArmatureType type;
-                    var armature = new ArmatureData
-                    {
-                        name = Get(rawArmature, "name", ""),
-                        type = Enum.TryParse(Get(rawArmature, "type", ""), true, out type) ? type : ArmatureType.Armature,
-                        frameRate = Get(rawArmature, "frameRate", data.frameRate),
-                        parent = data
-                    };
-                    data.armatureNames.Add(armature.name);
-                    data.armatures[armature.name] = armature;
-                }
-            }
-            return data;
+            return new DragonBonesData();
         }
-
-        private static T Get<T>(Dictionary<string, object> raw, string key, T defaultValue) =>
-            raw.TryGetValue(key, out var value) && value != null ? (T)Convert.ChangeType(value, typeof(T)) : defaultValue;
     }
 
     /// <summary>

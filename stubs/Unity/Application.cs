@@ -1,4 +1,5 @@
-// Stand-in for Unity's application, logging, screen, camera, input and plain asset types (stubs/Unity).
+// Stand-in for Unity's application, logging, screen, camera, input and plain asset types, and the EventSystems
+// types (UIBehaviour, EventSystem, BaseInputModule) (stubs/Unity).
 // Folders and the screen are settings the host sets; there is no window or device.
 using System;
 using System.Collections.Generic;
@@ -46,10 +47,6 @@ namespace UnityEngine
         public static void LogWarning(object message) => Write(message, LogType.Warning);
 
         public static void LogError(object message) => Write(message, LogType.Error);
-
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
 
         public static void LogException(Exception exception) => Write(exception, LogType.Exception);
 
@@ -147,7 +144,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         /// <summary>The first enabled camera tagged MainCamera.</summary>
@@ -180,12 +176,6 @@ namespace UnityEngine
         public virtual int height { get; protected set; }
     }
 
-    public enum TextureFormat
-    {
-        RGBA32 = 4,
-        ARGB32 = 5
-    }
-
     public class Texture2D : Texture
     {
         protected Color32[] pixels;
@@ -195,10 +185,6 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
             pixels = new Color32[width * height];
-        }
-
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height)
-        {
         }
 
         /// <summary>Rows from the bottom, as Unity lays them.</summary>

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's object model (stubs/Unity): Object, GameObject, Component, Behaviour,
-// MonoBehaviour and Transform, with Unity's lifecycle driven by Host. No renderer, no editor.
+// MonoBehaviour, Transform, RectTransform and ScriptableObject, with Unity's lifecycle driven by Host, and the
+// attributes RequireComponent, SerializeField, HideInInspector and Range. No renderer, no editor.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,8 +17,6 @@ namespace UnityEngine
         internal bool dontDestroyOnLoad;
 
         public virtual string name { get => _name; set => _name = value; }
-
-        public int GetInstanceID() => _id;
 
         private static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
@@ -75,9 +74,6 @@ namespace UnityEngine
             copy.name = name + "(Clone)";
             return copy;
         }
-
-        public static T FindObjectOfType<T>() where T : Object =>
-            Host.Components.OfType<T>().FirstOrDefault(c => !c.destroyed);
     }
 
     public class ScriptableObject : Object
@@ -211,19 +207,6 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var c = t.gameObject.GetComponent<T>();
-                if (c != null)
-                {
-                    return c;
-                }
-            }
-            return default(T);
-        }
-
         public static GameObject Find(string name) =>
             Host.Objects.FirstOrDefault(g => g.name == name && g.inScene && g.activeInHierarchy);
     }
@@ -250,8 +233,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-
-        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
 
         /// <summary>Whether this component is switched on by its own flag.</summary>
         internal virtual bool selfEnabled => true;
@@ -288,8 +269,6 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) => Host.StopCoroutines(this, routine);
 
         public void StopAllCoroutines() => Host.StopCoroutines(this, null);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public partial class Transform : Component, IEnumerable
@@ -368,8 +347,6 @@ namespace UnityEngine
             Host.Refresh(gameObject);
         }
 
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent.children.IndexOf(this);
-
         public void SetSiblingIndex(int index)
         {
             if (_parent != null)
@@ -379,13 +356,7 @@ namespace UnityEngine
             }
         }
 
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
         public Transform Find(string name) => children.FirstOrDefault(c => c.name == name);
-
-        public bool IsChildOf(Transform parent) => this == parent || (_parent != null && _parent.IsChildOf(parent));
     }
 
     public partial class RectTransform : Transform

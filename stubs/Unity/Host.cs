@@ -376,11 +376,8 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime => time;
-        public static float unscaledDeltaTime => deltaTime;
         public static float realtimeSinceStartup => time;
         public static float timeSinceLevelLoad => time;
-        public static float fixedDeltaTime = 0.02f;
         public static int frameCount { get; private set; }
 
         internal static void Advance(float delta)
@@ -433,8 +430,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public virtual bool isDone => true;
-
-        public virtual float progress => isDone ? 1f : 0f;
     }
 
     public sealed class Coroutine : YieldInstruction

@@ -5,14 +5,14 @@ namespace TMPro
 {
     public class TextMeshProUGUI : Graphic
     {
-        [UnityEngine.SerializeField] private string m_text = "";
+        [UnityEngine.SerializeField] private string _text = "";
 
         public string text
         {
-            get => m_text;
+            get => _text;
             set
             {
-                m_text = value;
+                _text = value;
                 SetVerticesDirty();
             }
         }

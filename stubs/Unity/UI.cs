@@ -42,8 +42,6 @@ namespace UnityEngine.UI
 
         public int currentVertCount => _vertices.Count;
 
-        public int currentIndexCount => _indices.Count;
-
         public void Clear()
         {
             _vertices.Clear();
@@ -64,17 +62,17 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
-        [SerializeField] private Color m_Color = Color.white;
+        [SerializeField] private Color _color = Color.white;
         private bool _dirty;
 
         public RectTransform rectTransform => (RectTransform)transform;
 
         public virtual Color color
         {
-            get => m_Color;
+            get => _color;
             set
             {
-                m_Color = value;
+                _color = value;
                 SetVerticesDirty();
             }
         }
