@@ -347,15 +347,6 @@ namespace UnityEngine
             Host.Refresh(gameObject);
         }
 
-        public void SetSiblingIndex(int index)
-        {
-            if (_parent != null)
-            {
-                _parent.children.Remove(this);
-                _parent.children.Insert(Math.Min(Math.Max(index, 0), _parent.children.Count), this);
-            }
-        }
-
         public Transform Find(string name) => children.FirstOrDefault(c => c.name == name);
     }
 
