@@ -9,19 +9,31 @@ using Xunit;
 [Collection("Game")]
 public class AudioTests
 {
-    /// <summary>Starts the game with a bundle of two sounds (0.5 s and 1 s) that AssetPathData knows.</summary>
+    /// <summary>Starts the game with a bundle of sounds (0.5 s and 1 s WAVs, a 1.045 s MP3) that AssetPathData knows.</summary>
     private static AudioManager StartWithSounds()
     {
         TestGame.Start();
         AudioListener.pause = false;
         ResourceTests.Bundle(PathConfig.AppResPath + "/audio.ab", ("assets/audio/short.wav", ResourceTests.Wav(0.5f)),
-            ("assets/audio/long.wav", ResourceTests.Wav(1f)));
+            ("assets/audio/long.wav", ResourceTests.Wav(1f)), ("assets/audio/music.mp3", Mp3(40)));
         var paths = new AssetPathData();
         paths.Set("assets/audio/short.wav", "audio.ab");
         paths.Set("assets/audio/long.wav", "audio.ab");
+        paths.Set("assets/audio/music.mp3", "audio.ab");
         LuaResManager.SetAssetPathData(paths);
         LuaResManager.SetDependenceData(new ABDependenceData());
         return AudioManager.Instance;
+    }
+
+    /// <summary>Silent MPEG-1 Layer III frames (44.1 kHz, 128 kbps, mono) of 1152 samples each.</summary>
+    private static byte[] Mp3(int frames)
+    {
+        var data = new byte[frames * 417];
+        for (var at = 0; at < data.Length; at += 417)
+        {
+            new byte[] { 0xFF, 0xFB, 0x90, 0xC0 }.CopyTo(data, at);
+        }
+        return data;
     }
 
     private static AudioSource[] Playing(AudioManager audio) =>
@@ -41,6 +53,20 @@ public class AudioTests
         Assert.Empty(ended);
         TestGame.Frames(10, 0.02f);
         Assert.False(source.isPlaying);
+        Assert.Equal(new[] { id }, ended);
+    }
+
+    [Fact]
+    public void AnMp3SoundCallsBackOnceItsLengthHasPassed()
+    {
+        var audio = StartWithSounds();
+        var ended = new List<int>();
+        var id = audio.PlaySound("assets/audio/music.mp3", ended.Add);
+        TestGame.Frames(3);
+        Assert.Equal(1.045f, Assert.Single(Playing(audio)).clip.length, 3);
+        TestGame.Frames(48, 0.02f);
+        Assert.Empty(ended);
+        TestGame.Frames(10, 0.02f);
         Assert.Equal(new[] { id }, ended);
     }
 

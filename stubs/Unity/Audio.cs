@@ -1,6 +1,10 @@
 // Stand-in for Unity's audio (stubs/Unity): AudioClip, AudioSource and AudioListener play on the host clock; no sound device.
+// A clip's length comes from a WAV header, or from MP3 frames and OGG streams read by the NuGet packages NLayer and NVorbis.
 using System;
+using System.IO;
 using System.Text;
+using NLayer;
+using NVorbis;
 
 namespace UnityEngine
 {
@@ -13,7 +17,7 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object
     {
-        /// <summary>Seconds of sound; from a WAV file's header (data size / byte rate), 0 for other data.</summary>
+        /// <summary>Seconds of sound; from a WAV file's header (data size / byte rate), MP3 frames or an OGG stream, 0 for other data.</summary>
         public float length { get; private set; }
 
         internal static AudioClip FromBytes(string name, byte[] data)
@@ -36,6 +40,27 @@ namespace UnityEngine
                     }
                 }
                 clip.length = byteRate > 0 ? dataSize / (float)byteRate : 0f;
+            }
+            else if (data.Length >= 4 && Encoding.ASCII.GetString(data, 0, 4) == "OggS")
+            {
+                using (var ogg = new VorbisReader(new MemoryStream(data), true))
+                {
+                    clip.length = (float)ogg.TotalTime.TotalSeconds;
+                }
+            }
+            else
+            {
+                try
+                {
+                    using (var mp3 = new MpegFile(new MemoryStream(data)))
+                    {
+                        clip.length = (float)mp3.Duration.TotalSeconds;
+                    }
+                }
+                catch (InvalidDataException)
+                {
+                    // Not MPEG audio: no length, as for other data.
+                }
             }
             return clip;
         }
