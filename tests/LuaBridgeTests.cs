@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text;
+using Framework;
 using Game;
 using UnityEngine;
 using XLua;
@@ -181,5 +183,39 @@ public class LuaBridgeTests
         // Lua truth: 0 is true, a missing argument (nil) false.
         Assert.Equal(true, r[5]);
         Assert.Equal(false, r[6]);
+    }
+
+    [Fact]
+    public void ASchedulerListenerAddedWithALuaFunctionFiresUntilRemovedWithIt()
+    {
+        TestGame.Start();
+        TestGame.Lua("n = 0 f = function(dt) n = n + 1 end CS.Framework.Scheduler.Instance:AddFrameListener(2, f)");
+        TestGame.Frames(4);
+        TestGame.Lua("CS.Framework.Scheduler.Instance:RemoveFrameListener(f)");
+        TestGame.Frames(4);
+        Assert.Equal("2", Convert.ToString(TestGame.Lua("return n")[0]));
+    }
+
+    [Fact]
+    public void AnEnumValueFromCSharpEqualsItsMemberReadThroughCS()
+    {
+        TestGame.Start();
+        var r = TestGame.Lua(@"
+            local AssetType, t = CS.Framework.AssetType, CS.Framework.AssetTypeUtil.GetAssetType('a.wav')
+            return t == AssetType.AudioClip, t == AssetType.Text");
+        Assert.Equal(new object[] { true, false }, r);
+    }
+
+    [Fact]
+    public void PcallCatchesErrorsOfARequireOrACalledBackFunctionWhenItsResultsArePassedOn()
+    {
+        TestGame.Start();
+        Directory.CreateDirectory(PathConfig.LocalShareProgramPath);
+        File.WriteAllText(PathConfig.LocalShareProgramPath + "/Thrower.bytes", "error('x')");
+        var r = TestGame.Lua(@"
+            local a = CS.Game.LuaActionList.LuaAction(function() error('y') end, {})
+            return select(2, pcall(require, 'Thrower')), select(2, pcall(a.Invoke, a))");
+        Assert.Matches("^Thrower:.*: x$", (string)r[0]);
+        Assert.Matches("^chunk:.*: y$", (string)r[1]);
     }
 }

@@ -171,6 +171,7 @@ namespace XLua
         TypeDesc(IUserDataDescriptor std)
         {
             this.std = std;
+            ObjectTranslator.ConvertFunctionsFor(Type);
         }
 
         internal static TypeDesc Get(Type type)
@@ -243,6 +244,11 @@ namespace XLua
                 // Static members declared on a base type, such as MonoSingleton<T>.Instance.
                 return Get(Type.BaseType).Index(script, null, index, isDirectIndexing);
             }
+            if (v?.UserData?.Descriptor == std)
+            {
+                // An enum's members, made with MoonSharp's own descriptor: with this one they equal the values C# returns.
+                return UserData.Create(v.UserData.Object, this);
+            }
             return Guarded(v);
         }
 
@@ -297,7 +303,7 @@ namespace XLua
         }
 
         // Once per process: C# objects are registered on first use, and Lua functions and tables passed to C#
-        // methods become LuaFunction and LuaTable.
+        // methods become LuaFunction and LuaTable (or the delegate a parameter asks for, see ConvertFunctionsFor).
         internal static void Setup()
         {
             if (setUp)
@@ -315,13 +321,30 @@ namespace XLua
             Script.DefaultOptions.DebugPrint = s => UnityEngine.Debug.Log(s);
             UserData.RegistrationPolicy = new TypeDesc.Policy();
             var c = Script.GlobalOptions.CustomConverters;
-            // A C# function value has no owner script; it is called in the newest LuaEnv.
-            Func<DynValue, object> function = v => new LuaFunction(LuaEnv.Of(v.Function?.OwnerScript) ?? LuaEnv.latest, v);
-            c.SetScriptToClrCustomConversion(DataType.Function, typeof(LuaFunction), function);
-            c.SetScriptToClrCustomConversion(DataType.ClrFunction, typeof(LuaFunction), function);
+            c.SetScriptToClrCustomConversion(DataType.Function, typeof(LuaFunction), Function);
+            c.SetScriptToClrCustomConversion(DataType.ClrFunction, typeof(LuaFunction), Function);
             c.SetScriptToClrCustomConversion(DataType.Table, typeof(LuaTable), v => new LuaTable(LuaEnv.Of(v.Table.OwnerScript), v));
             c.SetClrToScriptCustomConversion(typeof(LuaFunction), (s, o) => ((LuaBase)o).value);
             c.SetClrToScriptCustomConversion(typeof(LuaTable), (s, o) => ((LuaBase)o).value);
+        }
+
+        // A C# function value has no owner script; it is called in the newest LuaEnv.
+        static LuaFunction Function(DynValue v)
+        {
+            return new LuaFunction(LuaEnv.Of(v.Function?.OwnerScript) ?? LuaEnv.latest, v);
+        }
+
+        // A Lua function passed to a delegate parameter of the type's methods and constructors becomes that delegate.
+        internal static void ConvertFunctionsFor(Type type)
+        {
+            var c = Script.GlobalOptions.CustomConverters;
+            var types = type.GetMethods().Cast<MethodBase>().Concat(type.GetConstructors()).SelectMany(m => m.GetParameters())
+                .Select(p => p.ParameterType).Where(t => t.IsSubclassOf(typeof(MulticastDelegate)) && !t.ContainsGenericParameters);
+            foreach (var t in types.Distinct())
+            {
+                c.SetScriptToClrCustomConversion(DataType.Function, t, v => Function(v).ToDelegate(t));
+                c.SetScriptToClrCustomConversion(DataType.ClrFunction, t, v => Function(v).ToDelegate(t));
+            }
         }
 
         public void Push(RealStatePtr L, object o)

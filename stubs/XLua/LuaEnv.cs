@@ -19,7 +19,7 @@ namespace XLua
         internal readonly ObjectTranslator translator;
         readonly List<CustomLoader> loaders = new List<CustomLoader>();
         readonly Table loaded;
-        DynValue indexer;
+        DynValue indexer, protect;
 
         public LuaTable Global { get; }
 
@@ -91,7 +91,7 @@ namespace XLua
                 DynValue result;
                 try
                 {
-                    result = script.Call(script.LoadString(Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'), null, path), name).ToScalar();
+                    result = Call(script.LoadString(Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'), null, path), DynValue.NewString(name)).ToScalar();
                 }
                 catch (InterpreterException e)
                 {
@@ -119,6 +119,23 @@ namespace XLua
             return script.Call(indexer, DynValue.NewTable(t), key).ToScalar();
         }
 
+        // A call from C# that may run inside a call from Lua: its errors are caught by a pcall within it, since
+        // one that escapes a nested script.Call leaves that call's values on the Lua stack of the code around it.
+        internal DynValue Call(DynValue function, params DynValue[] args)
+        {
+            if (protect == null)
+            {
+                protect = script.LoadFunction("function(f, ...) return pcall(f, ...) end", null, "call");
+            }
+            var r = script.Call(protect, new[] { function }.Concat(args).ToArray());
+            var results = r.Type == DataType.Tuple ? r.Tuple : new[] { r };
+            if (!results[0].Boolean)
+            {
+                throw new ScriptRuntimeException(results[1].CastToString() ?? results[1].ToPrintString()) { DoNotDecorateMessage = true };
+            }
+            return DynValue.NewTuple(results.Skip(1).ToArray());
+        }
+
         public void Dispose()
         {
             envs.Remove(script);
@@ -137,7 +154,7 @@ namespace XLua
             this.value = value;
         }
 
-        object Ref => (object)value.Table ?? (object)value.Function ?? value.Callback;
+        internal object Ref => (object)value.Table ?? (object)value.Function ?? value.Callback;
 
         public override bool Equals(object obj)
         {
@@ -190,6 +207,10 @@ namespace XLua
 
     public class LuaFunction : LuaBase
     {
+        // The delegates made from each Lua function, by delegate type.
+        static readonly ConditionalWeakTable<object, Dictionary<Type, Delegate>> delegates =
+            new ConditionalWeakTable<object, Dictionary<Type, Delegate>>();
+
         internal LuaFunction(LuaEnv env, DynValue value) : base(env, value)
         {
         }
@@ -221,7 +242,7 @@ namespace XLua
 
         DynValue Run(object[] args)
         {
-            return env.script.Call(value, args.Select(env.translator.ToLua).ToArray());
+            return env.Call(value, args.Select(env.translator.ToLua).ToArray());
         }
 
         // The first result converted to the type asked for; used by the delegates made from this function.
@@ -231,9 +252,15 @@ namespace XLua
             return type == typeof(void) ? null : env.translator.ToClr(result, type);
         }
 
-        /// <summary>A delegate of the given type that calls this function and converts its first result.</summary>
+        /// <summary>A delegate of the given type that calls this function and converts its first result; the same one
+        /// each time, so C# that compares delegates finds it again.</summary>
         internal Delegate ToDelegate(Type type)
         {
+            var made = delegates.GetOrCreateValue(Ref);
+            if (made.TryGetValue(type, out var d))
+            {
+                return d;
+            }
             var invoke = type.GetMethod("Invoke");
             var ps = invoke.GetParameters().Select(p => Expression.Parameter(p.ParameterType, p.Name)).ToArray();
             var args = Expression.NewArrayInit(typeof(object), ps.Select(p => Expression.Convert(p, typeof(object))));
@@ -243,7 +270,7 @@ namespace XLua
             {
                 body = Expression.Convert(body, invoke.ReturnType);
             }
-            return Expression.Lambda(type, body, ps).Compile();
+            return made[type] = Expression.Lambda(type, body, ps).Compile();
         }
 
         public override string ToString()
