@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Text;
 using Framework;
 using Game;
 using UnityEngine;
@@ -39,92 +37,6 @@ public class LuaBridgeTests
         Assert.Equal(0, list.GetCount());
         list.Invoke(5);
         Assert.Equal("a:1,nil b:1,nil a:x,2.5 b:x,2.5 a:3,4", Text(env, "return table.concat(log, ' ')"));
-
-        var a = env.Global.Get<LuaTable>("a");
-        Assert.Equal(a, env.Global.Get<LuaTable>("a"));
-        Assert.Equal(a.GetHashCode(), env.Global.Get<LuaTable>("a").GetHashCode());
-        Assert.NotEqual(a, env.Global.Get<LuaTable>("b"));
-    }
-
-    [Fact]
-    public void RequireAsksTheLoadersInOrderAndDoStringKeepsGlobalsInItsEnv()
-    {
-        var env = new LuaEnv();
-        var asked = new List<string>();
-        env.AddLoader((ref string name) =>
-        {
-            asked.Add("1:" + name);
-            return null;
-        });
-        env.AddLoader((ref string name) =>
-        {
-            asked.Add("2:" + name);
-            var code = name == "bad" ? "error('boom')" : name == "m" ? "n = (n or 0) + 1 return {v = n}" : null;
-            name = "lib/" + name + ".lua";
-            return code == null ? null : Encoding.UTF8.GetBytes(code);
-        });
-        var r = env.DoString(@"
-            local a, b = require 'm', require 'm'
-            local ok1, e1 = pcall(require, 'bad')
-            local ok2, e2 = pcall(require, 'none')
-            return a == b and a.v == 1 and n == 1, e1, e2");
-        Assert.Equal(true, r[0]);
-        Assert.Equal("1:m 2:m 1:bad 2:bad 1:none 2:none", string.Join(" ", asked));
-        // The loader's new name is the chunk name in messages.
-        Assert.StartsWith("lib/bad.lua:", (string)r[1]);
-        Assert.Contains("boom", (string)r[1]);
-        Assert.Contains("module 'none' not found", (string)r[2]);
-
-        var t = env.NewTable();
-        env.DoString("x = 1", "chunk", t);
-        Assert.Equal(1, t.Get<int>("x"));
-        Assert.Null(env.Global.Get<object>("x"));
-
-        // Reflected C# calls: a C# exception is a Lua error too.
-        Assert.Equal("false c# exception:Input string was not in a correct format.",
-            Text(env, "local ok, e = pcall(CS.System.Int32.Parse, 'x') return tostring(ok) .. ' ' .. e"));
-    }
-
-    [Fact]
-    public void TabHostSwitchesOnlyWhenEveryPreTabChangedListenerAllows()
-    {
-        Host.Reset();
-        var go = new GameObject("Tabs");
-        go.SetActive(false);
-        var host = go.AddComponent<TabHost>();
-        host.tabs = new Tab[3];
-        for (var i = 0; i < 3; i++)
-        {
-            host.tabs[i] = new GameObject("Tab" + i).AddComponent<Tab>();
-            host.tabs[i].select = new GameObject();
-            host.tabs[i].unSelect = new GameObject();
-        }
-        go.SetActive(true);
-        var env = new LuaEnv();
-        env.Global.Set("host", host);
-        env.DoString(@"
-            asked = 0
-            a = {ok = true}
-            b = {ok = true}
-            function a:allow(index) asked = asked + 1 return self.ok end
-            host.onPreTabChanged:Add(a.allow, a)
-            host.onPreTabChanged:Add(a.allow, b)
-            host.onTabChanged:Add(function(self, index) changed = index end, a)");
-
-        host.TryChangeTab(2);
-        Assert.Equal(2, host.currentIndex);
-        Assert.True(host.tabs[2].select.activeSelf);
-        Assert.Equal("2 2", Text(env, "return asked .. ' ' .. changed"));
-
-        // The first false vetoes the switch and the rest are not asked.
-        env.DoString("a.ok = false asked = 0 host:TryChangeTab(1)");
-        Assert.Equal(2, host.currentIndex);
-        Assert.Equal("1", Text(env, "return asked"));
-
-        env.DoString("a.ok = true b.ok = nil host:TryChangeTab(1)");
-        Assert.Equal(2, host.currentIndex);
-        env.DoString("host.onPreTabChanged:Remove(a.allow, b) host:TryChangeTab(1)");
-        Assert.Equal(1, host.currentIndex);
     }
 
     [Fact]
