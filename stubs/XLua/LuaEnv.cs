@@ -116,7 +116,7 @@ namespace XLua
             {
                 indexer = script.LoadFunction("function(t, k) return t[k] end", null, "index");
             }
-            return script.Call(indexer, DynValue.NewTable(t), key).ToScalar();
+            return Call(indexer, DynValue.NewTable(t), key).ToScalar();
         }
 
         // A call from C# that may run inside a call from Lua: its errors are caught by a pcall within it, since
