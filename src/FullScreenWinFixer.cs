@@ -9,7 +9,7 @@ public class FullScreenWinFixer : MonoBehaviour
             // Checked every frame, and only while fullscreen.
             if (Screen.width != Screen.currentResolution.width || Screen.height != Screen.currentResolution.height)
             {
-                Screen.SetResolution(Screen.width, Screen.height, true);
+                Screen.SetResolution(Screen.currentResolution.width, Screen.currentResolution.height, true);
             }
         }
     }

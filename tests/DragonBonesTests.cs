@@ -63,6 +63,13 @@ public class DragonBonesTests
         Assert.Equal("hero", events.Single().name);
         TestGame.Frames(2);
         Assert.Single(events);
+
+        // Data that fails to parse still completes, with null.
+        var bad = new DragonBonesDataAsyncParser();
+        bad.completeEvent += events.Add;
+        bad.Parse("bad", new TextAsset("[1]"), 1f);
+        FramesUntil(() => events.Count > 1);
+        Assert.Null(events[1]);
     }
 
     [Fact]

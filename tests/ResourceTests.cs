@@ -143,16 +143,18 @@ public class ResourceTests
                     got[#got + 1] = self.name .. ' ' .. res.url
                     if #got == 2 then CS.Framework.ShaderUtil.SetResource(res) end
                 end
-                local a, b, c = { name = 'a' }, { name = 'b' }, { name = 'c' }
+                local a, b, c, d = { name = 'a' }, { name = 'b' }, { name = 'c' }, { name = 'd' }
                 local resManager = CS.Game.LuaResManager
                 resManager.SetDependenceData(CS.Framework.ABDependenceData())
                 resManager.Load('shaders.ab', done, a)
                 resManager.Load('shaders.ab', done, b)
                 resManager.Load('shaders.ab', done, c)
-                resManager.Cancel('shaders.ab', done, c)");
+                resManager.Cancel('shaders.ab', done, c)
+                resManager.Load('shaders.ab', done, d)
+                resManager.Cancel('shaders.ab', done, b)");
             Assert.Equal(0.0, TestGame.Lua("return #got")[0]);
             TestGame.Frames(3);
-            Assert.Equal(new object[] { "a shaders.ab", "b shaders.ab", null }, TestGame.Lua("return got[1], got[2], got[3]"));
+            Assert.Equal(new object[] { "a shaders.ab", "d shaders.ab", null }, TestGame.Lua("return got[1], got[2], got[3]"));
             var shaders = ResCache.Find("shaders.ab");
             Assert.Equal(1, shaders.counter);
             Assert.Equal("Plain", ShaderUtil.Find("Plain").name);
@@ -246,6 +248,8 @@ public class ResourceTests
         var paths = new AssetPathData();
         paths.Set("assets/ui/a.txt", "ui.ab");
         paths.Set("assets/fx/b.txt", "fx.ab");
+        paths.Set("assets/ui/gone.txt", "ui.ab");
+        paths.Set("assets/ui/lost.txt", "ui.ab");
         var dependences = new ABDependenceData();
         dependences.Set("fx.ab", new[] { "ui.ab", $"file://{dir}/gone.ab" });
         SetData(paths, dependences);
@@ -253,6 +257,12 @@ public class ResourceTests
         Resource none = null;
         ResManager.Instance.Load("assets/none.txt", r => none = r, ResLoadType.Synchronize);
         Assert.Equal("can not find bundle name, url: assets/none.txt", none.error);
+        // Listed, but not in its bundle.
+        Resource gone = null, lost = null;
+        ResManager.Instance.Load("assets/ui/gone.txt", r => gone = r, ResLoadType.Synchronize);
+        ResManager.Instance.Load("assets/ui/lost.txt", r => lost = r);
+        Until(() => lost != null);
+        Assert.Equal(("can not find asset in bundle, url: assets/ui/gone.txt", "can not find asset in bundle, url: assets/ui/lost.txt"), (gone.error, lost.error));
 
         Resource b = null;
         ResManager.Instance.Load("assets/fx/b.txt", r => b = r);

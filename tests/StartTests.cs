@@ -86,6 +86,9 @@ public class StartTests
         TestGame.Frames(2);
         Assert.Equal(4, shared);
         Assert.Equal(14, late);
+        // A counter matches only its listener, not another counter.
+        Assert.False(new TimeCounter(1, 0, onTime).Equals(new FrameCounter(1, 0, onTime)));
+        Assert.False(new FrameCounter(1, 0, onTime).Equals(new TimeCounter(1, 0, onTime)));
     }
 
     [Fact]

@@ -130,6 +130,10 @@ public class TouchTests
         Assert.Equal(new object[] { 2.0, 1.0 }, Got("asked"));
         Assert.Single(Got("changed"));
         Assert.Equal(2, host.currentIndex);
+        // Destroying the host lets go of its Lua listeners.
+        UnityEngine.Object.Destroy(hostGO);
+        TestGame.Frames(1);
+        Assert.Equal(0, host.onPreTabChanged.GetCount() + host.onTabChanged.GetCount());
     }
 
     private static BannerSlider Slider(bool loop)

@@ -80,10 +80,16 @@ public class UITests
         slider.enabled = true;
         TestGame.Frames(65);
         Assert.Equal((0, 1), (paused, SelectedDot(slider)));
+        // Looping runs on past the last page (4, 5) instead of back to 0, 1.
+        Assert.True(Vector3.Distance(page * 5, container.localPosition) < 50);
+        slider.InitData(3); // new data replaces the dots
+        TestGame.Frames(1);
+        Assert.Equal((3, 0), (slider.pointContainerTransform.childCount, SelectedDot(slider)));
 
         var single = NewSlider(vertical, true);
-        single.InitData(1); // no dots for one banner
-        Assert.Equal(0, single.pointContainerTransform.childCount);
+        TakeLog();
+        single.InitData(1); // no dots for one banner, and no page 1
+        Assert.Equal((0, "show A 0"), (single.pointContainerTransform.childCount, TakeLog()));
     }
 
     [Fact]
@@ -142,9 +148,9 @@ public class UITests
         label.rectTransform.sizeDelta = new Vector2(40, 20);
         var graph = new GameObject("Graph").AddComponent<LinearGraphImage>();
         (graph.descTextPrefab, graph.rectTransform.sizeDelta, graph.lineWidth) = (label, new Vector2(400, 200), 2);
+        TestGame.Frames(1);
         graph.AddPoint(0, 0, "Mon", "0");
         graph.AddPoint(0.5f, 1, "Tue", "9");
-        graph.SetVerticesDirty();
         TestGame.Frames(1);
         var labels = graph.GetComponentsInChildren<TextMeshProUGUI>();
         Assert.Equal("Mon 0 Tue 9", string.Join(" ", labels.Select(t => t.text)));
@@ -155,9 +161,10 @@ public class UITests
         Assert.Equal("(-201.1, -99.6, 0.0)", v.position.ToString());
 
         graph.Clear();
+        TestGame.Frames(1);
         Assert.All(labels, t => Assert.False(t.enabled));
+        Assert.Equal(2 * 4, graph.mesh.currentVertCount); // the axes alone
         graph.AddPoint(0.25f, 0.5f, "Thu", "5");
-        graph.SetVerticesDirty();
         TestGame.Frames(1);
         Assert.Equal(new[] { true, true, false, false }, labels.Select(t => t.enabled));
         Assert.Equal((4, "Thu", 8), (graph.transform.childCount, labels[0].text, graph.mesh.currentVertCount));
@@ -244,10 +251,10 @@ public class UITests
             new GameObject("NoMouse").AddComponent<DisableSimulateMouseAsTouch>();
             Screen.SetResolution(800, 600, false);
             TestGame.Frames(1);
-            var windowed = Screen.currentResolution.width; // a window leaves the display as it is
+            var windowed = Screen.width; // a window keeps its own size
             Screen.fullScreen = true;
             TestGame.Frames(2);
-            Assert.Equal((display.width, 800, 600), (windowed, Screen.currentResolution.width, Screen.currentResolution.height));
+            Assert.Equal((800, display.width, display.height), (windowed, Screen.width, Screen.height));
             Assert.Equal(new[] { "TestA 1 ", "TestB 1 " }, logs.Where(l => l.StartsWith("Test")).Select(l => l.Substring(0, 8)));
             Assert.False(Input.simulateMouseWithTouches);
         }

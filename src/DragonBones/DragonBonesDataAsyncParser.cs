@@ -43,6 +43,8 @@ namespace DragonBones
             if (isDone)
             {
                 MonoSingleton<Scheduler>.Instance.RemoveFrameListener(Update);
+                // The worker has set isDone as its last step; joining it makes its data visible here.
+                _thread.Join();
                 Complete(_dragonBonesData);
             }
         }
@@ -58,17 +60,26 @@ namespace DragonBones
         
         private void StartParseInThread()
         {
-            // Empty text marks a binary asset, so the bytes are parsed instead.
-            if (String.IsNullOrEmpty(_text))
+            // Data that fails to parse completes with null, after a warning.
+            try
             {
-                _dragonBonesData = ParseDragonBonesData(_bytes, _scale);
+                // Empty text marks a binary asset, so the bytes are parsed instead.
+                if (String.IsNullOrEmpty(_text))
+                {
+                    _dragonBonesData = ParseDragonBonesData(_bytes, _scale);
+                }
+                else
+                {
+                    _dragonBonesData = ParseDragonBonesData((Dictionary<string, object>)MiniJSON.Json.Deserialize(_text), _scale);
+                }
+
+                _dragonBonesData.name = dataName;
             }
-            else
+            catch (Exception e)
             {
-                _dragonBonesData = ParseDragonBonesData((Dictionary<string, object>)MiniJSON.Json.Deserialize(_text), _scale);
+                _dragonBonesData = null;
+                LogHelper.LogWarning(e);
             }
-            
-            _dragonBonesData.name = dataName;
             
             isDone = true;
         }

@@ -54,17 +54,20 @@ namespace DragonBones
             _callbackMap[name] = callback;
             var asyncParser = new DragonBonesDataAsyncParser();
             _parserMap[name] = asyncParser;
-            asyncParser.completeEvent += OnDataParsed;
+            asyncParser.completeEvent += data => OnDataParsed(name, data);
             asyncParser.Parse(name, unityData.dragonBonesJSON, 1f);
         }
 
-        private void OnDataParsed(DragonBonesData data)
+        private void OnDataParsed(string name, DragonBonesData data)
         {
-            // The async parser names the data after the request, so the name is the map key.
-            var callback = _callbackMap[data.name];
-            _callbackMap.Remove(data.name);
-            _parserMap.Remove(data.name);
-            _dataMap[data.name] = data;
+            // Null, data that failed to parse, is handed on but not kept, so a later load parses again.
+            var callback = _callbackMap[name];
+            _callbackMap.Remove(name);
+            _parserMap.Remove(name);
+            if (data != null)
+            {
+                _dataMap[name] = data;
+            }
             callback(data);
         }
     }

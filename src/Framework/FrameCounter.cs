@@ -51,7 +51,7 @@ namespace Framework
         /// </summary>
         public override bool Equals(object obj)
         {
-            return _listener == (Action<float>)obj;
+            return _listener == obj as Action<float>;
         }
 
         public void Reset()

@@ -106,7 +106,15 @@ namespace Framework
                 // The sync path reports the asset directly. Only the async path goes through
                 // OnAssetLoaded and its DragonBones preload.
                 var asset = assetBundle.LoadAsset(resource.url);
-                OnSuccess(asset);
+                // A bundle that lacks the asset gives null, which is a failure on both paths.
+                if (asset == null)
+                {
+                    OnFail($"can not find asset in bundle, url: {resource.url}");
+                }
+                else
+                {
+                    OnSuccess(asset);
+                }
             }
         }
 
@@ -123,6 +131,12 @@ namespace Framework
 
         private void OnAssetLoaded(Object asset)
         {
+            if (asset == null)
+            {
+                OnFail($"can not find asset in bundle, url: {resource.url}");
+                return;
+            }
+
             if (resource.assetType == AssetType.Prefab)
             {
                 _dragonBonesDataList = new LinkedList<UnityDragonBonesData>();

@@ -47,7 +47,7 @@ namespace Framework
 
         public override bool Equals(object obj)
         {
-            return _listener == (Action<float>)obj;
+            return _listener == obj as Action<float>;
         }
 
         public void Reset()

@@ -275,13 +275,21 @@ namespace Game
             for (int i = 0; i < 2; i++)
             {
                 AdjustBanner(firstNode.Value, i);
-                if (onBannerShowed.GetCount() > 0)
+                // A single banner has no page 1 to show.
+                if (i < count && onBannerShowed.GetCount() > 0)
                 {
                     onBannerShowed.Invoke<GameObject, int>(firstNode.Value, i);
                 }
 
                 firstNode = firstNode.Next;
             }
+
+            // The dots of an earlier InitData are replaced.
+            for (int i = 0; i < _pointComponentList.Count; i++)
+            {
+                _pointComponentList[i].Dispose();
+            }
+            _pointComponentList.Clear();
 
             // No dots for a single banner. The dot list stays empty, which is why SetDisplayIndex
             // checks the count before indexing it.
@@ -414,9 +422,10 @@ namespace Game
 
         private void OnAutoScrollInterval(float deltaTime)
         {
-            // The index is wrapped to 0..count-1, so after the last page the next tick slides back
+            // Looping goes on to the next page, which SetDisplayIndex wraps for the dots. Otherwise
+            // the index is wrapped to 0..count-1, so after the last page the next tick slides back
             // to page 0.
-            SetDisplayIndex(GetOverflowIndex(_displayIndex + 1));
+            SetDisplayIndex(isLoop ? _displayIndex + 1 : GetOverflowIndex(_displayIndex + 1));
         }
         #region Gesture
 
@@ -592,6 +601,7 @@ namespace Game
             public void Dispose()
             {
                 _pressGesture.Pressed -= OnPointPress;
+                Destroy(_gameObject);
             }
 
             public void SetIsSelected(bool isSelected)

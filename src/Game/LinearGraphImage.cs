@@ -25,8 +25,9 @@ namespace Game
         public void AddPoint(float x, float y, string xDesc, string yDesc)
         {
             // x and y are fractions of the rect size, as stored in _pointList. Labels are placed
-            // now, but the line mesh is built only in OnPopulateMesh.
+            // now; SetVerticesDirty has the line mesh rebuilt in OnPopulateMesh.
             _pointList.Add(new Vector2(x, y));
+            SetVerticesDirty();
 
             var rectTransform = base.rectTransform;
             var rect = rectTransform.rect;
@@ -63,6 +64,7 @@ namespace Game
             _xDescTextIndex = 0;
             _yDescTextIndex = 0;
             _pointList.Clear();
+            SetVerticesDirty();
         }
 
         protected override void OnPopulateMesh(VertexHelper vh)

@@ -66,8 +66,8 @@ namespace Game
                 {
                     proxy.completeEvent -= OnProxyCompleted;
                     proxy.Cancel();     //取消资源加载
+                    _urlToProxyMap.Remove(url);     //从缓存字典中删除路径
                 }
-                _urlToProxyMap.Remove(url);     //从缓存字典中删除路径
             }
         }
 

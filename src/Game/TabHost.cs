@@ -54,6 +54,8 @@ namespace Game
 
         public void OnDestroy()
         {
+            onPreTabChanged.Dispose();
+            onTabChanged.Dispose();
         }
 
         public void TryChangeTab(int index)

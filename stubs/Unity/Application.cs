@@ -113,7 +113,7 @@ namespace UnityEngine
         public static int height { get; private set; } = 1920;
         public static bool fullScreen { get; set; }
 
-        /// <summary>The display's own resolution, a setting of the host.</summary>
+        /// <summary>The display's own resolution, a setting of the host; a full-screen window leaves it as it is.</summary>
         public static Resolution currentResolution { get; set; } = new Resolution { width = 1080, height = 1920, refreshRate = 60 };
 
         public static void SetResolution(int width, int height, bool fullscreen)
@@ -121,11 +121,6 @@ namespace UnityEngine
             Screen.width = width;
             Screen.height = height;
             fullScreen = fullscreen;
-            if (fullscreen)
-            {
-                // Full screen sets the display's mode, which currentResolution reports.
-                currentResolution = new Resolution { width = width, height = height, refreshRate = currentResolution.refreshRate };
-            }
         }
     }
 
