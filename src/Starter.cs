@@ -44,7 +44,7 @@ public class Starter : MonoSingleton<Starter> {
 
     private void OnStartup() {
 
-        MonoSingleton<LuaManager>.Instance.DoStarter(_splashGO);
+        LuaManager.Instance.DoStarter(_splashGO);
     }
 
     /**

@@ -33,7 +33,7 @@ namespace DragonBones
             
             // Polls from the main loop so that Complete and its listeners run there, not on the
             // worker thread.
-            MonoSingleton<Scheduler>.Instance.AddFrameListener(1, Update);
+            Scheduler.Instance.AddFrameListener(1, Update);
 
             return null;
         }
@@ -42,7 +42,7 @@ namespace DragonBones
         {
             if (isDone)
             {
-                MonoSingleton<Scheduler>.Instance.RemoveFrameListener(Update);
+                Scheduler.Instance.RemoveFrameListener(Update);
                 // The worker has set isDone as its last step; joining it makes its data visible here.
                 _thread.Join();
                 Complete(_dragonBonesData);
@@ -55,7 +55,7 @@ namespace DragonBones
         /// </summary>
         protected override void StopParse()
         {
-            MonoSingleton<Scheduler>.Instance.RemoveFrameListener(Update);
+            Scheduler.Instance.RemoveFrameListener(Update);
         }
         
         private void StartParseInThread()

@@ -37,20 +37,20 @@ namespace Framework
                 for (int i = 0; i < count; ++i)
                 {
                     var dependence = _dependences[i];
-                    Singleton<ResManager>.Instance.Cancel(dependence, OnDependenceLoaded);
+                    ResManager.Instance.Cancel(dependence, OnDependenceLoaded);
                 }
             }
 
             if (_coroutine != null)
             {
-                MonoSingleton<Scheduler>.Instance.StopCoroutine(_coroutine);
+                Scheduler.Instance.StopCoroutine(_coroutine);
                 _coroutine = null;
             }
         }
 
         private void LoadDependences()
         {
-            _dependences = Singleton<ResManager>.Instance.abDependenceData.GetDependences(resource.url);
+            _dependences = ResManager.Instance.abDependenceData.GetDependences(resource.url);
             int count = _dependences == null ? 0 : _dependences.Length;
             // A null and an empty dependency list both go straight to loading the main bundle.
             if (count == 0)
@@ -65,7 +65,7 @@ namespace Framework
             for (int i = 0; i < count; ++i)
             {
                 var dependence = _dependences[i];
-                Singleton<ResManager>.Instance.Load(dependence, OnDependenceLoaded, resource.loadType);
+                ResManager.Instance.Load(dependence, OnDependenceLoaded, resource.loadType);
             }
         }
 
@@ -93,7 +93,7 @@ namespace Framework
         {
             if (resource.loadType == ResLoadType.Asynchronize)
             {
-                _coroutine = MonoSingleton<Scheduler>.Instance.StartCoroutine(LoadMain());
+                _coroutine = Scheduler.Instance.StartCoroutine(LoadMain());
             }
             else
             {

@@ -45,20 +45,20 @@ namespace Framework
         {
             if (!string.IsNullOrEmpty(_bundleName))
             {
-                Singleton<ResManager>.Instance.Cancel(_bundleName, OnBundleLoaded);
+                ResManager.Instance.Cancel(_bundleName, OnBundleLoaded);
                 _bundleName = null;
             }
 
             if (_coroutine != null)
             {
-                MonoSingleton<Scheduler>.Instance.StopCoroutine(_coroutine);
+                Scheduler.Instance.StopCoroutine(_coroutine);
                 _coroutine = null;
             }
         }
 
         private void LoadBundle()
         {
-            _bundleName = Singleton<ResManager>.Instance.assetPathData.GetBundleName(resource.url);
+            _bundleName = ResManager.Instance.assetPathData.GetBundleName(resource.url);
             // Empty means the url has no entry in assetPathData.
             if (string.IsNullOrEmpty(_bundleName))
             {
@@ -66,7 +66,7 @@ namespace Framework
                 return;
             }
 
-            Singleton<ResManager>.Instance.Load(_bundleName, OnBundleLoaded, resource.loadType);
+            ResManager.Instance.Load(_bundleName, OnBundleLoaded, resource.loadType);
         }
 
         private void OnBundleLoaded(Resource bundle)
@@ -99,7 +99,7 @@ namespace Framework
             
             if (resource.loadType == ResLoadType.Asynchronize)
             {
-                _coroutine = MonoSingleton<Scheduler>.Instance.StartCoroutine(LoadAssetAsync());
+                _coroutine = Scheduler.Instance.StartCoroutine(LoadAssetAsync());
             }
             else
             {

@@ -29,7 +29,7 @@ namespace Framework
             // finished, the coroutine has already disposed it.
             if (_coroutine != null)
             {
-                MonoSingleton<Scheduler>.Instance.StopCoroutine(_coroutine);
+                Scheduler.Instance.StopCoroutine(_coroutine);
                 _coroutine = null;
                 _request.Dispose();
                 _request = null;
@@ -38,7 +38,7 @@ namespace Framework
 
         private void LoadRemote()
         {
-            _coroutine = MonoSingleton<Scheduler>.Instance.StartCoroutine(SendWebRequest());
+            _coroutine = Scheduler.Instance.StartCoroutine(SendWebRequest());
         }
 
         private IEnumerator SendWebRequest()
