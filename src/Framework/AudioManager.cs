@@ -461,12 +461,12 @@ namespace Framework {
             _audioSoundPool.Release(audioSound);
         }
 
-        private void ReleaseAudioWarn(AudioPlayer audioSound) {
-            audioSound.RemoveAllCompleteCallback();
-            if (audioSound.GetAudioPath() != null) {
-                audioSound.Stop();
+        private void ReleaseAudioWarn(AudioPlayer audioWarn) {
+            audioWarn.RemoveAllCompleteCallback();
+            if (audioWarn.GetAudioPath() != null) {
+                audioWarn.Stop();
             }
-            _audioWarnPool.Release(audioSound);
+            _audioWarnPool.Release(audioWarn);
         }
 
         private void CheckStopSound(AudioPlayer audioPlayer) {

@@ -125,8 +125,7 @@ namespace Framework
             yield return request;
             // Cleared before the result is handled so OnCancel does not stop a finished coroutine.
             _coroutine = null;
-            var asset = request.asset;
-            OnAssetLoaded(asset);
+            OnAssetLoaded(request.asset);
         }
 
         private void OnAssetLoaded(Object asset)

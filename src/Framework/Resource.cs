@@ -26,7 +26,6 @@ namespace Framework
         public Resource(string url, int loadType)
         {
             this.url = url;
-            this.storageType = storageType;
             this.loadType = loadType;
             this.assetType = AssetTypeUtil.GetAssetType(url);
             this.storageType = ResStorageTypeUtil.GetResStorageType(url);
@@ -106,7 +105,7 @@ namespace Framework
         /// </summary>
         public T GetAsset<T>() where T : UnityEngine.Object
         {
-            return (T)(object)_asset;
+            return (T)_asset;
         }
 
         /// <summary>
