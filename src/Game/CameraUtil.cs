@@ -13,10 +13,10 @@ namespace Game
         /// </summary>
         public static Vector3 ScreenToWorldPoint(float x, float y, Camera camera)
         {
-            var screeVector2 = Global.Vector2;
-            screeVector2.x = x;
-            screeVector2.y = y;
-            return camera.ScreenToWorldPoint(screeVector2);
+            var screenPoint = Global.Vector2;
+            screenPoint.x = x;
+            screenPoint.y = y;
+            return camera.ScreenToWorldPoint(screenPoint);
         }
     }
 }

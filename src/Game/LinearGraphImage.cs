@@ -29,20 +29,19 @@ namespace Game
             _pointList.Add(new Vector2(x, y));
             SetVerticesDirty();
 
-            var rectTransform = base.rectTransform;
             var rect = rectTransform.rect;
-            var rect2 = descTextPrefab.rectTransform.rect;
+            var descTextRect = descTextPrefab.rectTransform.rect;
 
             // For example, x 0.5 on a 400-wide rect with xMin -200 puts the label at 0.
             var posX = rect.xMin + x * rect.width;
             // The x label sits one label height below the bottom edge; the y label sits one label
             // height above its point.
-            var posY = rect.yMin - rect2.height;
+            var posY = rect.yMin - descTextRect.height;
             var position = new Vector2(posX, posY);
             AddXDescText(xDesc, position);
 
             posX = rect.xMin + x * rect.width;
-            posY = rect.yMin + y * rect.height + rect2.height;
+            posY = rect.yMin + y * rect.height + descTextRect.height;
             position = new Vector2(posX, posY);
             AddYDescText(yDesc, position);
         }

@@ -27,12 +27,12 @@ namespace Game
         public static ResLoader Load(string url, LuaFunction function, LuaTable table)
         {
             // Default load type when Lua does not pass one.
-            return Load(url, function, table, 2);
+            return Load(url, function, table, ResLoadType.Asynchronize);
         }
         public static ResLoader Load(string url, LuaFunction function, LuaTable table, int loadType)
         {
             LuaResourceProxy proxy;
-            bool flag = false;
+            bool isNew = false;
             // A repeated request for a pending url only adds its callback and gets the same loader
             // back.
             if (!_urlToProxyMap.TryGetValue(url, out proxy))    //url与代理的集合  流程控制就在这里  将对同一个地址的多次调用响应变为一次,然后调用luaActionList来依次回调这多个响应
@@ -40,13 +40,13 @@ namespace Game
                 proxy = new LuaResourceProxy(url);          //传的三个参数就在这个proxy对象里  相当于实例化了一个下载路径对应的类
                 proxy.completeEvent += OnProxyCompleted;
                 _urlToProxyMap.Add(url, proxy);
-                flag = true;
+                isNew = true;
             }
 
             // The callback is added before Load starts, so a completion raised during Load still
             // reaches it.
             proxy.Add(function, table);
-            if (flag)
+            if (isNew)
             {
                 proxy.Load(loadType);   //当为新对象的时候才进行下载 然后进行缓存
             }

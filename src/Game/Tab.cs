@@ -59,7 +59,7 @@ namespace Game
 
         private void OnTabPressed(object sender, EventArgs e)
         {
-            Framework.CommonUtil.SafeInvoke(pressEvent, index);
+            CommonUtil.SafeInvoke(pressEvent, index);
         }
     }
 }

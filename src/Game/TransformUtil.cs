@@ -329,13 +329,12 @@ namespace Game
             // 5, 7.5. The highest y gets minZ. With no children the interval is not finite, but no
             // child is touched.
             var reorderInterval = (maxZ - minZ) / count;
-            var tempZ = minZ;
             for (var i = 0; i < count; i++)
             {
                 var child = children[i];
                 Vector3 pos = child.localPosition;
                 // Only z is rewritten, so x and y stay as they were.
-                pos.z = tempZ + reorderInterval * i;
+                pos.z = minZ + reorderInterval * i;
                 child.localPosition = pos;
             }
         }

@@ -24,13 +24,13 @@ namespace Game {
             options.Margin = 1;
 
             //输出控件，当生成二维码的时候输出的为灰度信息数值
-            BarcodeWriter write = new BarcodeWriter();
+            BarcodeWriter writer = new BarcodeWriter();
             // The pixel array matches the width and height set in options, and SetPixels32 needs
             // exactly that length.
-            write.Format = BarcodeFormat.QR_CODE;
-            write.Options = options;
+            writer.Format = BarcodeFormat.QR_CODE;
+            writer.Options = options;
             //输出的像素颜色
-            Color32[] colors = write.Write(value);
+            Color32[] colors = writer.Write(value);
             // The texture size must equal the encoder size, or SetPixels32 fails.
             Texture2D targetTexture = new Texture2D(width, height);
             //刷图填充
